@@ -1,0 +1,9 @@
+using WELVINIA.Framework.Domain;
+
+namespace WELVINIA.Framework.Network.Domain
+{
+    interface INetworkLogPastable
+    {
+        string GetLogStringFromBinraryData(byte[] binaryLogData);
+    }
+}

@@ -1,0 +1,53 @@
+using WELVINIA.Framework.Domain.Setting;
+using WELVINIA.Framework.Network.Domain.Constant;
+using WELVINIA.Framework.Network.Domain.Header;
+using WELVINIA.Infrastructure.Converter;
+using System;
+
+namespace WELVINIA.Framework.Network.Command.Request.Upload
+{
+    /// <summary>
+    /// 出力音量アップロードリクエスト電文のクラスです。
+    /// </summary>
+    public class VolumeUploadRequestCommand : UploadRequestCommand
+    {
+        /// <summary>
+        /// 初期化を行います。
+        /// </summary>
+        public VolumeUploadRequestCommand()
+        {
+            ((RequestHeader)Header).Command = ByteConverter.ConvertStringToByteArray(CommandPairs.WELVINIA_EQU_VOLUMESET.RequestCommandString, 32);
+        }
+
+        /// <summary>
+        /// データ部に格納できるクラスの型を取得します。
+        /// </summary>
+        /// <returns>データ部に格納できるクラスの型</returns>
+        public override Type ExpectedSettingType
+        {
+            get { return typeof(WELVINIAVolumeSetting); }
+        }
+
+        /// <summary>
+        /// 受信した応答電文の詳細情報を取得します。
+        /// </summary>
+        /// <param name="binaryLogData">受信した応答電文を示すbyte配列</param>
+        public override string GetLogStringFromBinraryData(byte[] binaryLogData)
+        {
+            string detailedLog = "";
+            if (binaryLogData.Length >= 27)
+            {
+                CommandLogData commandLogData = CommandLogData.PasteLNetworkLogData(binaryLogData, 1);
+                if (commandLogData != null)
+                {
+                    detailedLog = commandLogData.CommandString + Environment.NewLine;
+                    if (commandLogData.ReturnCode == 0)
+                    {
+                        detailedLog += "\u008F出力音量 " + commandLogData.Parameter[0].ToString();
+                    }
+                }
+            }
+            return detailedLog;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using WELVINIA.Framework.Domain.Setting;
+using WELVINIA.Framework.Network.Domain.Constant;
+using WELVINIA.Framework.Network.Domain.Header;
+using WELVINIA.Infrastructure.Converter;
+using System;
+
+namespace WELVINIA.Framework.Network.Command.Response.Download
+{
+    /// <summary>
+    /// 出力音量ダウンロード応答電文のクラスです。
+    /// </summary>
+    public class VolumeDownloadResponseCommand : DownloadResponseCommand
+    {
+        /// <summary>
+        /// 初期化を行います。
+        /// </summary>
+        public VolumeDownloadResponseCommand()
+        {
+            ((ResponseHeader)Header).Command = ByteConverter.ConvertStringToByteArray(CommandPairs.WELVINIA_EQU_VOLUMESET.ResponseCommandString, 32);
+        }
+
+        /// <summary>
+        /// データ部に格納できるクラスの型を取得します。
+        /// </summary>
+        /// <returns>データ部に格納できるクラスの型</returns>
+        public override Type ExpectedSettingType
+        {
+            get { return typeof(WELVINIAVolumeSetting); }
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using WELVINIA.Framework.Domain.Setting;
+using WELVINIA.Framework.Network.Domain.Constant;
+using WELVINIA.Framework.Network.Domain.Header;
+using WELVINIA.Infrastructure.Converter;
+using System;
+
+namespace WELVINIA.Framework.Network.Command.Request
+{
+    /// <summary>
+    /// SEED値要求クラスです。
+    /// </summary>
+    public class SeedRequestCommand : RequestCommand
+    {
+        // コンストラクタ
+        public SeedRequestCommand()
+            : base()
+        {
+            ((RequestHeader)this.Header).Command = ByteConverter.ConvertStringToByteArray(
+                CommandPairs.WELVINIA_CERTIF_SEED.RequestCommandString,
+                32);
+
+            this.HasData = false;
+        }
+
+        /// <summary>
+        /// 要求コマンドの結果が格納されたデータの型を取得します。
+        /// ダウンロード要求時に使用します。
+        /// </summary>
+        public override Type ExpectedSettingType
+        {
+            get
+            {
+                return typeof(WELVINIASeedSetting);
+            }
+        }
+        
+        /// <summary>
+        /// ログデータ一覧画面上に表示するログの内容を生成する。
+        /// </summary>
+        /// <returns>コマンドログの内容</returns>
+        public override string GetLogStringFromBinraryData(byte[] binaryLogData)
+        {
+            string logString = "";
+
+            if (binaryLogData.Length >= 27)
+            {
+                CommandLogData logData = CommandLogData.PasteLNetworkLogData(binaryLogData, 4);
+
+                if (logData != null)
+                {
+                    logString = logData.CommandString + System.Environment.NewLine;
+                    if (logData.ReturnCode == 0)
+                        logString += "SEED " + ByteConverter.ConvertByteArrayToInt32(logData.Parameter);
+                }
+            }
+
+            return logString;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace WELVINIA.Framework.Network.Domain.Constant
+{
+    public enum CommandAction
+    {
+        Upload,
+        Download,
+        None
+    }
+}

@@ -1,0 +1,12 @@
+using WELVINIA.Infrastructure.MVVM;
+
+namespace WELVINIA.App.ViewModel
+{
+    public class ModuleViewModelBase : ViewModelBase
+    {
+        public ModuleViewModelBase()
+        {           
+        }
+
+    }
+}

@@ -1,0 +1,4 @@
+namespace WELVINIA.Controls.ZendeBex
+{
+    public delegate void TimelineBlockClickedHandler(TimelineBlockClickedParameter timelineBlock);
+}

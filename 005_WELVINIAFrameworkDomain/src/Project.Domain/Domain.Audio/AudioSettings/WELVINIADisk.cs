@@ -1,0 +1,6 @@
+namespace WELVINIA.Framework.Domain.AudioSetting
+{
+    public class WELVINIADisk : WELVINIAFolder
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace WELVINIA.Framework.Domain.Setting
+{
+    public class CSVSetting
+    {
+        public CSVSetting()
+        { 
+        
+        }
+    }
+}
