@@ -16,7 +16,13 @@ namespace WELVINIA.Framework.AudioLibrary
         /// <summary>Dừng tạm thời</summary>
         Pause,
         /// <summary>Dừng phát</summary>
-        Stop
+        Stop,
+        /// <summary>Playing (other spelling)</summary>
+        Paly = Playing,
+        /// <summary>Stopped (other spelling)</summary>
+        Stopped = Stop,
+        /// <summary>The whole list has been played</summary>
+        Finished = Stop + 1
     }
     /// <summary>
     /// Lệnh phương thức cho phát file ghi âm

@@ -3,6 +3,7 @@ using WELVINIA.Infrastructure.MessageBox;
 using WELVINIA.Infrastructure.MVVM;
 using WELVINIA.Infrastructure.Utilities;
 using WELVINIA.Framework.Domain.ProgramSetting.Schedule;
+using Constant = WELVINIA.Framework.Domain.ProgramSetting.Schedule.Constant;
 using WELVINIA.Framework.Resources.Properties;
 using System.Collections.ObjectModel;
 using System.Windows;

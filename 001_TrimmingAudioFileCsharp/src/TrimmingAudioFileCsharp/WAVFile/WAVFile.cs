@@ -179,7 +179,7 @@ namespace WELVINIA.Framework.AudioLibrary
             {
                 Position = startPos;
 
-                byte[] readBuffer = new byte[1024];
+                byte[] readBuffer = new byte[1024 * WaveFmtChunk.BlockAlign];
                 while (Position < endPos)
                 {
                     int bytesRemaining = (int)(endPos - Position);

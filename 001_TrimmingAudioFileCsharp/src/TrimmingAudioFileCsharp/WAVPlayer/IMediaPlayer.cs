@@ -90,7 +90,11 @@ namespace WELVINIA.Framework.AudioLibrary
         /// <summary>Đang phát không vượt lên hay tụt lại so với file chỉ định [None]</summary>
         None,
         /// <summary>Vượt lên ở mức 10% file chỉ định [End]</summary>
-        End
+        End,
+        /// <summary>The first file of the list is playing [First]</summary>
+        First,
+        /// <summary>The last file of the list is playing [Last]</summary>
+        Last
     }
     /// <summary>
     /// Trạng thái file troong lúc phát.
@@ -102,6 +106,8 @@ namespace WELVINIA.Framework.AudioLibrary
         /// <summary>Phát lùi lại file trước[Previous]</summary>
         Previous,
         /// <summary>Phát đến file tiếp theo[Next]</summary>
-        Next
+        Next,
+        /// <summary>Moving on after a file that could not be played [Back]</summary>
+        Back
     }
 }

@@ -404,6 +404,12 @@ namespace WELVINIA.Framework.Network.Client
                                 }
                             }
 
+                            //Write the pad byte of an odd-length file (counted in SizeOfData)
+                            if (fs.Length % 2 != 0)
+                            {
+                                stream.WriteByte(0);
+                            }
+
                             fs.Close();
                         }
                         //Write Check Sum Data

@@ -1152,7 +1152,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Program
             TimelineBlockClickedParameter parameter = null;
             if (param is TimelineBlockClickedParameter)
             {
-                this.Timeline.Timelines.Where(p => p.Start.ToSeconds() == this.addingModel.Start.ToSeconds() && p.End.ToSeconds() == this.addingModel.End.ToSeconds()).ToList().ForEach(p => this.Timeline.Timelines.Remove(p));
+                this.Timeline.Timelines.Where(p => this.addingModel != null && p.Start == this.addingModel.Start && p.End == this.addingModel.End).ToList().ForEach(p => this.Timeline.Timelines.Remove(p));
                 this.RefineBlockClickedCommandParam(param);
                 this.ShowEditForm((TimelineBlockClickedParameter)param);
             }
@@ -1166,7 +1166,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Program
                     this.addingModel.End = (HourInDay)param;
                 }
 
-                this.Timeline.Timelines.Where(p => p.Start.ToSeconds() == this.addingModel.Start.ToSeconds() && p.End.ToSeconds() == this.addingModel.End.ToSeconds()).ToList().ForEach(p => this.Timeline.Timelines.Remove(p));
+                this.Timeline.Timelines.Where(p => p.Start == this.addingModel.Start && p.End == this.addingModel.End).ToList().ForEach(p => this.Timeline.Timelines.Remove(p));
                 parameter = new TimelineBlockClickedParameter(Operator.Add, this.Timeline.Timelines, this.addingModel);
                 this.ShowEditForm(parameter, this.IsAllowAddPlayOneShot);
             }
@@ -1174,7 +1174,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Program
             {
                 if (this.addingModel != null)
                 {
-                    this.Timeline.Timelines.Where(p => p.Start.ToSeconds() == this.addingModel.Start.ToSeconds() && p.End.ToSeconds() == this.addingModel.End.ToSeconds()).ToList().ForEach(p => this.Timeline.Timelines.Remove(p));
+                    this.Timeline.Timelines.Where(p => p.Start == this.addingModel.Start && p.End == this.addingModel.End).ToList().ForEach(p => this.Timeline.Timelines.Remove(p));
                 }
 
                 TimeBlockModel block = this.CreateDefaultBlockModel();

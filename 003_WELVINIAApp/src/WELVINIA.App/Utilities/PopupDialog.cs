@@ -4,8 +4,6 @@ using WELVINIA.Framework.Resources.Properties;
 using Microsoft.Win32;
 using System.IO;
 using System.Windows;
-using WELVINIA.Controls.Message;
-using WELVINIA.App.Utilities.Popup;
 
 namespace WELVINIA.App.Utilities
 {

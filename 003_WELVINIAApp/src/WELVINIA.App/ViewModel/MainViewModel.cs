@@ -474,7 +474,7 @@ namespace WELVINIA.App.ViewModel
 
         public MainViewModel()
         {
-            this.DeviceType = OptionEnum.DP320;         // Khởi tạo loại thiết bị muc đinh là DP320
+            this.DeviceType = targetDevice is DevicePT330 ? OptionEnum.PT330 : targetDevice is DevicePT340 ? OptionEnum.PT340 : OptionEnum.DP320;         // Khởi tạo loại thiết bị muc đinh là DP320
             this.Visible = Visibility.Visible;
         }
 

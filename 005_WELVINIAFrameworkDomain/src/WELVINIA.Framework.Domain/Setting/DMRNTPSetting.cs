@@ -4,7 +4,6 @@ using System.IO;
 using WELVINIA.Framework.Domain.Exception;
 using System.Linq;
 using WELVINIA.Infrastructure.Converter;
-using WELVINIA.Infrastructure.Resources;
 using WELVINIA.Infrastructure.Validation;
 using InvalidDataException = WELVINIA.Framework.Domain.Exception.InvalidDataException;
 

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WELVINIA.Infrastructure.Utilities;
-using WELVINIA.Infrastructure.Exception;
 using WELVINIA.Infrastructure.Validation;
-using WELVINIA.Infrastructure.Model.AudioSetting;
 using WELVINIA.Framework.Domain.AudioSetting;
 using WELVINIA.Framework.Domain.Exception;
 

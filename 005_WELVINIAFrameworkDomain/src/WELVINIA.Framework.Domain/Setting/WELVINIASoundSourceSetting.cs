@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using WELVINIA.Infrastructure.Utilities;
-using WELVINIA.Infrastructure.Exception;
 using WELVINIA.Infrastructure.Validation;
-using WELVINIA.Infrastructure.Model.AudioSetting;
 using WELVINIA.Framework.Domain.AudioSetting;
 using WELVINIA.Framework.Domain.Exception;
 using InvalidDataException = WELVINIA.Framework.Domain.Exception.InvalidDataException;
@@ -98,6 +96,7 @@ namespace WELVINIA.Framework.Domain.Setting
                 {
                     audioPath = sdMessage.TargetSource.Path;
                 }
+                Checksum = new CheckSumGenerator().CalculateCheckSum(audioPath, new[] { this.SourceKind, this.SourceID });
             }
             else
             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using WELVINIA.Framework.Domain.Exception;
 using System.Linq;
-using WELVINIA.Infrastructure.Resources;
 using WELVINIA.Infrastructure.Validation;
 using InvalidDataException = WELVINIA.Framework.Domain.Exception.InvalidDataException;
 

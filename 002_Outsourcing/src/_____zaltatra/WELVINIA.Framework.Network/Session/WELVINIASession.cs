@@ -128,7 +128,7 @@ namespace WELVINIA.Framework.Network.Session
         /// <param name="commandPair"></param>
         /// <param name="direction"></param>
         /// <param name="setting"></param>
-        public void AddTransaction(CommandPair commandPair, CommandAction direction, WELVINIASettingBaseClass setting)
+        public void AddTransaction(CommandPair commandPair, CommandAction direction, WELVINIASettingBaseClass setting = null)
         {
             WELVINIATransaction transaction = new WELVINIATransaction(client);
             transaction.Construct(commandPair, setting,direction);

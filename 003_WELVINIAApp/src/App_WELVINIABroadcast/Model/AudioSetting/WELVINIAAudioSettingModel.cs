@@ -228,11 +228,11 @@ namespace WELVINIA.App.Model.AudioSetting
                     {
                         for (int i = 0; i < RemoteAudioSourceInforListSetting.SourceExistenceStatus.Length; i++)
                         {
-                            if (RemoteAudioSourceInforListSetting.SourceExistenceStatus[i] != WELVINIA.Framework.Domain.AudioSetting.StatusAudioFile.Inexistence && audiosetting.SDMessages[i].TargetSource == null)
+                            if (RemoteAudioSourceInforListSetting.SourceExistenceStatus[i] != (byte)WELVINIA.Framework.Domain.AudioSetting.StatusAudioFile.Inexistence && audiosetting.SDMessages[i].TargetSource == null)
                             {
                                 WELVINIASoundSourceDownloadSetting deleteSetting = new WELVINIASoundSourceDownloadSetting(audiosetting.SDMessages[i]);
                                 session.AddTransaction(CommandPairs.WELVINIA_SOUND_DEL, CommandAction.EXECUTE, deleteSetting);
-                                RemoteAudioSourceInforListSetting.SourceExistenceStatus[i] = WELVINIA.Framework.Domain.AudioSetting.StatusAudioFile.Inexistence;
+                                RemoteAudioSourceInforListSetting.SourceExistenceStatus[i] = (byte)WELVINIA.Framework.Domain.AudioSetting.StatusAudioFile.Inexistence;
                             }
                         }
                     }
@@ -681,7 +681,7 @@ namespace WELVINIA.App.Model.AudioSetting
                     for (int i = 0; i < RemoteModeAudioSetting.SDMessages.Count; i++)
                     {
                         RemoteModeAudioSetting.SDMessages[i].Status = result.SourceExistenceStatus[i];
-                        if (audiosetting.SDMessages[i].Status != WELVINIA.Framework.Domain.AudioSetting.StatusAudioFile.Inexistence)
+                        if (audiosetting.SDMessages[i].Status != (byte)WELVINIA.Framework.Domain.AudioSetting.StatusAudioFile.Inexistence)
                         {
                             RemoteModeAudioSetting.SDMessages[i].IsFileValid = ValidationWavAudioFile.StatusFile.valid;
                             RemoteModeAudioSetting.SDMessages[i].Name = "SDﾒｯｾｰｼﾞ" + (i + 1).ToString("000");
@@ -709,12 +709,12 @@ namespace WELVINIA.App.Model.AudioSetting
                         RemoteModeAudioSetting = (WELVINIAAudioSetting)result[0];
                         RemoteAudioSourceInforListSetting = (WELVINIAAudioSourceInfoListSetting)result[1];
                         //Fake with existence status
-                        if (audiosetting.Validate("").Code == ErrorCode.none)
+                        if (RemoteModeAudioSetting.Validate("").Code == ErrorCode.none)
                         {
                             for (int i = 0; i < RemoteModeAudioSetting.SDMessages.Count; i++)
                             {
                                 RemoteModeAudioSetting.SDMessages[i].Status = RemoteAudioSourceInforListSetting.SourceExistenceStatus[i];
-                                if (RemoteModeAudioSetting.SDMessages[i].Status != WELVINIA.Framework.Domain.AudioSetting.StatusAudioFile.Inexistence)
+                                if (RemoteModeAudioSetting.SDMessages[i].Status != (byte)WELVINIA.Framework.Domain.AudioSetting.StatusAudioFile.Inexistence)
                                 {
                                     RemoteModeAudioSetting.SDMessages[i].TargetSource = new WELVINIAAudioFile();
                                     RemoteModeAudioSetting.SDMessages[i].FileName = RemoteModeAudioSetting.SDMessages[i].ID + ".wav";

@@ -2,14 +2,11 @@
 
 using WELVINIA.Controls.WELVINIASchedule.Control;
 using WELVINIA.Controls.WELVINIASchedule.ViewModel.ProgramSetting.Schedule;
-using WELVINIA.Controls.ZendeBex.Control;
 using WELVINIA.Framework.AudioLibrary;
 using WELVINIA.Framework.Domain;
-using WELVINIA.Framework.Domain.AudioLibrary;
 using WELVINIA.Framework.Domain.ProgramSetting.Program;
 using WELVINIA.Framework.Domain.ProgramSetting.Schedule;
-using WELVINIA.Framework.Network.DMREDSocket;
-using WELVINIA.Framework.Network.DMREDSocket.Utils;
+using Constant = WELVINIA.Framework.Domain.ProgramSetting.Schedule.Constant;
 using WELVINIA.Infrastructure;
 using WELVINIA.Infrastructure.Behavior;
 using WELVINIA.Infrastructure.MessageBox;

@@ -19,7 +19,6 @@ using WELVINIA.Infrastructure.MessageBox;
 using WELVINIA.Infrastructure.MVVM.Messaging;
 using System.ComponentModel;
 using WELVINIA.Infrastructure.Behavior;
-using WELVINIA.Infrastructure.ViewModel;
 using System.Windows.Threading;
 
 namespace WELVINIA.App.ViewModel.AudioSetting
@@ -455,6 +454,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                     }
                     if (isRename)
                     {
+                        File.Move(audioFile.Path, executableFile);
                         audioFile.Name = name;
                         audioFile.Path = Path.GetDirectoryName(audioFile.Path) + "//" + name;
                     }
@@ -592,6 +592,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
             returnValue.BitRate = ((WAVFile)temp).WaveFmtChunk.BitRate;
             returnValue.Channel = ((WAVFile)temp).WaveFmtChunk.Channels;
             returnValue.IsFileValid = ValidationWavAudioFile.CheckValidFormat((WAVFile)temp);
+            temp.Dispose();
             return returnValue;
         }
 

@@ -148,7 +148,7 @@ namespace WELVINIA.App.ViewModel
         private bool Validate()
         {
             bool result = true;
-            IPAddress.IPAddress.RemoveStartStrZero();
+            IPAddress.IPAddress?.RemoveStartStrZero();
             if (IPAddress.IPAddress == null ||  IPValidation.Checkformat(IPAddress.IPAddress.ToString()).Code != Infrastructure.Enums.ErrorCode.Success)            
       {
                 CustomMessageBox.ShowDialogError(WELVINIA.Framework.Resources.Properties.Resources.ErrorCodeInvalidIPAddressNetworkSetting);

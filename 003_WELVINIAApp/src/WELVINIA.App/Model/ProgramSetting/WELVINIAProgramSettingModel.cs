@@ -8,16 +8,12 @@ using WELVINIA.App.ViewModel.ProgramSetting.Schedule;
 using WELVINIA.Controls.WELVINIASchedule.Control;
 using WELVINIA.Framework.Domain;
 using WELVINIA.Framework.Domain.AudioSetting;
-using WELVINIA.Framework.Domain.CustomDataType;
-using WELVINIA.Framework.Domain.CustomDataType.Types;
 using WELVINIA.Framework.Domain.ProgramSetting.Program;
 using WELVINIA.Framework.Domain.ProgramSetting.Schedule;
 using WELVINIA.Framework.Domain.Setting;
 using WELVINIA.Framework.Network.Domain.Constant;
 using WELVINIA.Framework.Network.Session;
 using WELVINIA.Infrastructure.Enums;
-using WELVINIA.Infrastructure.ExConvert;
-using WELVINIA.Infrastructure.Resources;
 using WELVINIA.Infrastructure.MVVM;
 using WELVINIA.Infrastructure.Utilities;
 using WELVINIA.Infrastructure.Utilities.Network;
@@ -260,7 +256,7 @@ namespace WELVINIA.App.Model.ProgramSetting
             {
                 Device device = DeviceFactory.CreateDevice();
                 WELVINIASession session = new WELVINIASession(device.UserName, device.Password, device);
-                session.AddTransaction(Constant.CommandPairs.WELVINIA_FILE_PRGDATA, Constant.CommandAction.FILE_GET_DATA);
+                session.AddTransaction(CommandPairs.WELVINIA_FILE_PRGDATA, CommandAction.FILE_GET_DATA);
                 var result = Authentication.Authenticate(session);
 
                 if (result == global::WELVINIA.Infrastructure.Utilities.Network.Result.DONE)
@@ -297,7 +293,7 @@ namespace WELVINIA.App.Model.ProgramSetting
                 {
                     Device device = DeviceFactory.CreateDevice();
                     WELVINIASession session = new WELVINIASession(device.UserName, device.Password, device);
-                    session.AddTransaction(Constant.CommandPairs.WELVINIA_FILE_PRGDATA, Constant.CommandAction.FILE_PUT_DATA, this.setting);
+                    session.AddTransaction(CommandPairs.WELVINIA_FILE_PRGDATA, CommandAction.FILE_PUT_DATA, this.setting);
                     var result = Authentication.Authenticate(session);
                     return result;
                 }
@@ -318,14 +314,14 @@ namespace WELVINIA.App.Model.ProgramSetting
                     var today = DateTime.Now;
                     Device device = DeviceFactory.CreateDevice();
                     WELVINIASession session = new WELVINIASession(device.UserName, device.Password, device);
-                    session.AddTransaction(Constant.CommandPairs.WELVINIA_FILE_PRGDATA, Constant.CommandAction.FILE_PUT_DATA, this.setting);
+                    session.AddTransaction(CommandPairs.WELVINIA_FILE_PRGDATA, CommandAction.FILE_PUT_DATA, this.setting);
                     var tday = DateTime.Now;
                     tday = new DateTime(today.Year, today.Month, today.Day);
                     var todayProgram = new WELVINIATodayProgramSetting();
                     var schedule = setting.Schedules.Where(p => p.Date == tday).FirstOrDefault();
                     if (schedule != null && schedule.Program != null) todayProgram.Program = schedule.Program;
                     if (schedule.Program != null)
-                        session.AddTransaction(Constant.CommandPairs.WELVINIA_FILE_PRGTODAYDATA, Constant.CommandAction.FILE_PUT_DATA, todayProgram);
+                        session.AddTransaction(CommandPairs.WELVINIA_FILE_PRGTODAYDATA, CommandAction.FILE_PUT_DATA, todayProgram);
                     var result = Authentication.Authenticate(session);
                     return result;
                 }

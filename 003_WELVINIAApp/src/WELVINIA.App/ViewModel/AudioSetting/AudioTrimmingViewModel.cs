@@ -189,6 +189,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                 {
                     ObservableCollection<AudioFile> items = new ObservableCollection<AudioFile>();
                     mediaPlayer = new WELVINIAMediaPlayer();
+                    audioFile.Dispose();
                     audioFile = AudioFileFactory.CreateAudioFile(path);
                     items.Add(audioFile);
                     mediaPlayer.ListAudioFile = items.ToList();

@@ -1,8 +1,6 @@
-using WELVINIA.App.InteractionRequest;
 using WELVINIA.App.Model;
 using WELVINIA.App.View;
 using WELVINIA.Framework.Domain.AudioSetting;
-using WELVINIA.Framework.Domain.Constant;
 using WELVINIA.Framework.Domain.Setting;
 using WELVINIA.Infrastructure.Behavior;
 using WELVINIA.Infrastructure.Behavior.BehaviorWol;

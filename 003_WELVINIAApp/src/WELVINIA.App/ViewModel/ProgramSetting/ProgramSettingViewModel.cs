@@ -606,7 +606,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting
                                 result = this.programsetting.UploadSetting(path);
                             }
 
-                            if (result == Result.No)
+                            if (result == Result.SUCCESS)
                             {
                                 CustomMessageBox.ShowDialogInfo(Resources.MsgOperationSuccess);
                             }
@@ -658,7 +658,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting
                             this.editProgram.Init(this);
                             #endregion
 
-                            if (result == Result.No)
+                            if (result == Result.SUCCESS)
                             {
                                 #region StartTimeProgram
 

@@ -108,7 +108,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
         {
             get
             {
-                ObservableCollection<DMRSDMessage> arrSDMessage = new ObservableCollection<DMRSDMessage>(this.Files.Cast<DMRSDMessage>());
+                ObservableCollection<DMRSDMessage> arrSDMessage = new ObservableCollection<DMRSDMessage>(this.Files.Select(p => p.SDMessage));
                 for (int i = 0; i < arrSDMessage.Count; i++)
                 {
                     if (arrSDMessage[i].TargetSource == null)

@@ -1,5 +1,4 @@
 using System;
-using WELVINIA.Framework.Domain.Class.Holiday;
 using WELVINIA.Framework.Domain.AudioSetting;
 using WELVINIA.Framework.Domain.ProgramSetting.Program;
 using WELVINIA.Infrastructure.MVVM;
@@ -36,7 +35,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Schedule
                 schedule = value;
                 if (schedule.Date.DayOfWeek == DayOfWeek.Sunday)
                 {
-                    ((SingleDayHolidaySchedule)schedule).Substitude = new SubstitudeDaySingleDayHoliday()
+                    ((SingleHolidaySchedule)schedule).Substitude = new SubstitudeDaySingleDayHoliday()
                     {
                         Date = schedule.Date.AddDays(1)
                     };

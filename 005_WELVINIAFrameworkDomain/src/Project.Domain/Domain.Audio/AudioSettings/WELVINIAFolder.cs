@@ -22,7 +22,7 @@ namespace WELVINIA.Framework.Domain.AudioSetting
         {
             get
             {
-                if (string.IsNullOrEmpty(this.Path))
+                if (!string.IsNullOrEmpty(this.Path))
                 {
                     if (Directory.Exists(this.Path))
                     {
@@ -161,7 +161,7 @@ namespace WELVINIA.Framework.Domain.AudioSetting
 
                         if (ValidationWavAudioFile.CheckValidFormat((WAVFile)audioFile) == ValidationWavAudioFile.StatusFile.Corrupt || ValidationWavAudioFile.CheckValidFormat((WAVFile)audioFile) == ValidationWavAudioFile.StatusFile.EncodeMP3)
                         {
-                            throw new Exception();
+                            throw new System.Exception();
                         }
 
                         var voiceName = new WELVINIAAudioFile
@@ -313,7 +313,7 @@ namespace WELVINIA.Framework.Domain.AudioSetting
                         audioFile = AudioFileFactory.CreateAudioFile(file);
                         if (ValidationWavAudioFile.CheckValidFormat((WAVFile)audioFile) == ValidationWavAudioFile.StatusFile.Corrupt || ValidationWavAudioFile.CheckValidFormat((WAVFile)audioFile) == ValidationWavAudioFile.StatusFile.EncodeMP3)
                         {
-                            throw new Exception();
+                            throw new System.Exception();
                         }
 
                         WELVINIAAudioFile audio = new WELVINIAAudioFile

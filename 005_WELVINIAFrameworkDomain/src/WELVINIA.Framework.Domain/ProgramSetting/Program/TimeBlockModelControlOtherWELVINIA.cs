@@ -1,5 +1,6 @@
 using WELVINIA.Framework.AudioLibrary;
 using System;
+using Models = WELVINIA.Framework.Domain.ProgramSetting.Program;
 using System.Collections.Generic;
 using System.IO;
 
@@ -46,7 +47,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                 listByte.AddRange(this.EndInBytes);
                 return listByte.ToArray();
             }
-            catch (Exception)
+            catch (System.Exception)
             {
 
                 throw;
@@ -197,7 +198,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         Parent = this
                     });
                 }
-                else if (this.Start.ToSeconds() > this.StartTimeTimelineRow.ChangeTime.ToSeconds() && this.StartTime.ToSeconds() > 0 && this.End.ToSeconds() <= this.StartTime.ToSeconds())
+                else if (this.Start.ToSeconds() > StartTimeTimelineRow.ChangeTime.ToSeconds() && this.StartTime.ToSeconds() > 0 && this.End.ToSeconds() <= this.StartTime.ToSeconds())
                 {
                     this.Childs.Add(new TimeBlockModelControlOtherWELVINIA
                     {
@@ -216,7 +217,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         Parent = this
                     });
                 }
-                else if (this.End.ToSeconds() < this.Start.ToSeconds() && this.StartTimeTimelineRow.ChangeTime.ToSeconds() < this.End.ToSeconds() && this.StartTimeTimelineRow.ChangeTime.ToSeconds() < this.Start.ToSeconds()
+                else if (this.End.ToSeconds() < this.Start.ToSeconds() && StartTimeTimelineRow.ChangeTime.ToSeconds() < this.End.ToSeconds() && StartTimeTimelineRow.ChangeTime.ToSeconds() < this.Start.ToSeconds()
                     || this.End.ToSeconds() < this.Start.ToSeconds() && this.StartTime.ToSeconds() > this.End.ToSeconds() && this.StartTime.ToSeconds() > this.Start.ToSeconds())
                 {
                     this.Childs.Add(new TimeBlockModelControlOtherWELVINIA
@@ -247,12 +248,12 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         StartInBytes = this.StartInBytes,
                         TimelineId = this.TimelineId,
                         Start = this.StartTime,
-                        End = this.StartTimeTimelineRow.ChangeTime,
+                        End = StartTimeTimelineRow.ChangeTime,
                         AudioSource = this.AudioSource,
                         Parent = this
                     });
                 }
-                else if (this.Start.ToSeconds() < this.StartTime.ToSeconds() && this.StartTime.ToSeconds() > 0 && this.End.ToSeconds() > this.StartTime.ToSeconds() && this.End.ToSeconds() > this.StartTimeTimelineRow.ChangeTime.ToSeconds())
+                else if (this.Start.ToSeconds() < this.StartTime.ToSeconds() && this.StartTime.ToSeconds() > 0 && this.End.ToSeconds() > this.StartTime.ToSeconds() && this.End.ToSeconds() > StartTimeTimelineRow.ChangeTime.ToSeconds())
                 {
                     this.Childs.Add(new TimeBlockModelControlOtherWELVINIA
                     {
@@ -282,47 +283,12 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         StartInBytes = this.StartInBytes,
                         TimelineId = this.TimelineId,
                         Start = this.StartTime,
-                        End = this.StartTimeTimelineRow.ChangeTime,
+                        End = StartTimeTimelineRow.ChangeTime,
                         AudioSource = this.AudioSource,
                         Parent = this
                     });
                 }
-                else if (this.Start.ToSeconds() < this.StartTime.ToSeconds() && this.StartTime.ToSeconds() > 0 && this.End.ToSeconds() > this.StartTime.ToSeconds() && this.End.ToSeconds() <= this.StartTimeTimelineRow.ChangeTime.ToSeconds())
-                {
-                    this.Childs.Add(new TimeBlockModelControlOtherWELVINIA
-                    {
-                        ControlTargetID = this.ControlTargetID,
-                        EndInBytes = this.EndInBytes,
-                        EqualLeft = this.EqualLeft,
-                        EqualRight = this.EqualRight,
-                        Id = this.Id,
-                        IsRegisterEvent = IsRegisterEvent,
-                        Name = this.Name,
-                        StartInBytes = this.StartInBytes,
-                        TimelineId = this.TimelineId,
-                        Start = this.Start,
-                        End = this.StartTime,
-                        AudioSource = this.AudioSource,
-                        Parent = this
-                    });
-                    this.Childs.Add(new TimeBlockModelControlOtherWELVINIA
-                    {
-                        ControlTargetID = this.ControlTargetID,
-                        EndInBytes = this.EndInBytes,
-                        EqualLeft = this.EqualLeft,
-                        EqualRight = this.EqualRight,
-                        Id = this.Id,
-                        IsRegisterEvent = IsRegisterEvent,
-                        Name = this.Name,
-                        StartInBytes = this.StartInBytes,
-                        TimelineId = this.TimelineId,
-                        Start = this.StartTime,
-                        End = this.End,
-                        AudioSource = this.AudioSource,
-                        Parent = this
-                    });
-                }
-                else if (this.Start.ToSeconds() >= this.StartTimeTimelineRow.ChangeTime.ToSeconds() && this.StartTime.ToSeconds() >= 0 && this.End.ToSeconds() > this.StartTime.ToSeconds() && this.End.ToSeconds() <= this.StartTimeTimelineRow.ChangeTime.ToSeconds())
+                else if (this.Start.ToSeconds() < this.StartTime.ToSeconds() && this.StartTime.ToSeconds() > 0 && this.End.ToSeconds() > this.StartTime.ToSeconds() && this.End.ToSeconds() <= StartTimeTimelineRow.ChangeTime.ToSeconds())
                 {
                     this.Childs.Add(new TimeBlockModelControlOtherWELVINIA
                     {
@@ -357,8 +323,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         Parent = this
                     });
                 }
-                else if (this.Start.ToSeconds() >= this.StartTime.ToSeconds() && this.Start.ToSeconds() < this.StartTimeTimelineRow.ChangeTime.ToSeconds()
-                    && this.StartTime.ToMinutes() > 0 && this.End.ToSeconds() >= this.StartTimeTimelineRow.ChangeTime.ToSeconds())
+                else if (this.Start.ToSeconds() >= StartTimeTimelineRow.ChangeTime.ToSeconds() && this.StartTime.ToSeconds() >= 0 && this.End.ToSeconds() > this.StartTime.ToSeconds() && this.End.ToSeconds() <= StartTimeTimelineRow.ChangeTime.ToSeconds())
                 {
                     this.Childs.Add(new TimeBlockModelControlOtherWELVINIA
                     {
@@ -372,7 +337,43 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         StartInBytes = this.StartInBytes,
                         TimelineId = this.TimelineId,
                         Start = this.Start,
-                        End = this.StartTimeTimelineRow.ChangeTime,
+                        End = this.StartTime,
+                        AudioSource = this.AudioSource,
+                        Parent = this
+                    });
+                    this.Childs.Add(new TimeBlockModelControlOtherWELVINIA
+                    {
+                        ControlTargetID = this.ControlTargetID,
+                        EndInBytes = this.EndInBytes,
+                        EqualLeft = this.EqualLeft,
+                        EqualRight = this.EqualRight,
+                        Id = this.Id,
+                        IsRegisterEvent = IsRegisterEvent,
+                        Name = this.Name,
+                        StartInBytes = this.StartInBytes,
+                        TimelineId = this.TimelineId,
+                        Start = this.StartTime,
+                        End = this.End,
+                        AudioSource = this.AudioSource,
+                        Parent = this
+                    });
+                }
+                else if (this.Start.ToSeconds() >= this.StartTime.ToSeconds() && this.Start.ToSeconds() < StartTimeTimelineRow.ChangeTime.ToSeconds()
+                    && this.StartTime.ToMinutes() > 0 && this.End.ToSeconds() >= StartTimeTimelineRow.ChangeTime.ToSeconds())
+                {
+                    this.Childs.Add(new TimeBlockModelControlOtherWELVINIA
+                    {
+                        ControlTargetID = this.ControlTargetID,
+                        EndInBytes = this.EndInBytes,
+                        EqualLeft = this.EqualLeft,
+                        EqualRight = this.EqualRight,
+                        Id = this.Id,
+                        IsRegisterEvent = IsRegisterEvent,
+                        Name = this.Name,
+                        StartInBytes = this.StartInBytes,
+                        TimelineId = this.TimelineId,
+                        Start = this.Start,
+                        End = StartTimeTimelineRow.ChangeTime,
                         AudioSource = this.AudioSource,
                         Parent = this
                     });
@@ -397,8 +398,8 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         Parent = this
                     });
                 }
-                else if (this.StartTime.ToSeconds() == 0 && this.Start.ToSeconds() <= this.StartTimeTimelineRow.ChangeTime.ToSeconds()
-                    && this.StartTimeTimelineRow.ChangeTime.ToSeconds() > 0 && this.End.ToSeconds() >= this.StartTimeTimelineRow.ChangeTime.ToSeconds())
+                else if (this.StartTime.ToSeconds() == 0 && this.Start.ToSeconds() <= StartTimeTimelineRow.ChangeTime.ToSeconds()
+                    && StartTimeTimelineRow.ChangeTime.ToSeconds() > 0 && this.End.ToSeconds() >= StartTimeTimelineRow.ChangeTime.ToSeconds())
                 {
                     this.Childs.Add(new TimeBlockModelControlOtherWELVINIA
                     {

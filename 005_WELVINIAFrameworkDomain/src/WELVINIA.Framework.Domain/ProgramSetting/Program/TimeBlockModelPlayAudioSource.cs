@@ -1,5 +1,6 @@
 using WELVINIA.Framework.AudioLibrary;
 using System;
+using Models = WELVINIA.Framework.Domain.ProgramSetting.Program;
 using System.Collections.Generic;
 using System.IO;
 
@@ -122,7 +123,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         Parent = this
                     });
                 }
-                else if (this.Start.ToSeconds() > this.StartTimeTimelineRow.ChangeTime.ToSeconds() && this.StartTime.ToSeconds() > 0 && this.End.ToSeconds() <= this.StartTime.ToSeconds())
+                else if (this.Start.ToSeconds() > StartTimeTimelineRow.ChangeTime.ToSeconds() && this.StartTime.ToSeconds() > 0 && this.End.ToSeconds() <= this.StartTime.ToSeconds())
                 {
                     this.Childs.Add(new TimeBlockModelPlayAudioSource
                     {
@@ -141,7 +142,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         Parent = this
                     });
                 }
-                else if (this.End.ToSeconds() < this.Start.ToSeconds() && this.StartTimeTimelineRow.ChangeTime.ToSeconds() < this.End.ToSeconds() && this.StartTimeTimelineRow.ChangeTime.ToSeconds() < this.Start.ToSeconds()
+                else if (this.End.ToSeconds() < this.Start.ToSeconds() && StartTimeTimelineRow.ChangeTime.ToSeconds() < this.End.ToSeconds() && StartTimeTimelineRow.ChangeTime.ToSeconds() < this.Start.ToSeconds()
                     || this.End.ToSeconds() < this.Start.ToSeconds() && this.StartTime.ToSeconds() > this.End.ToSeconds() && this.StartTime.ToSeconds() > this.Start.ToSeconds())
                 {
                     this.Childs.Add(new TimeBlockModelPlayAudioSource
@@ -172,12 +173,12 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         StartInBytes = this.StartInBytes,
                         TimelineId = this.TimelineId,
                         Start = this.StartTime,
-                        End = this.StartTimeTimelineRow.ChangeTime,
+                        End = StartTimeTimelineRow.ChangeTime,
                         AudioSource = this.AudioSource,
                         Parent = this
                     });
                 }
-                else if (this.Start.ToSeconds() < this.StartTime.ToSeconds() && this.StartTime.ToSeconds() > 0 && this.End.ToSeconds() > this.StartTime.ToSeconds() && this.End.ToSeconds() > this.StartTimeTimelineRow.ChangeTime.ToSeconds())
+                else if (this.Start.ToSeconds() < this.StartTime.ToSeconds() && this.StartTime.ToSeconds() > 0 && this.End.ToSeconds() > this.StartTime.ToSeconds() && this.End.ToSeconds() > StartTimeTimelineRow.ChangeTime.ToSeconds())
                 {
                     this.Childs.Add(new TimeBlockModelPlayAudioSource
                     {
@@ -207,47 +208,12 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         StartInBytes = this.StartInBytes,
                         TimelineId = this.TimelineId,
                         Start = this.StartTime,
-                        End = this.StartTimeTimelineRow.ChangeTime,
+                        End = StartTimeTimelineRow.ChangeTime,
                         AudioSource = this.AudioSource,
                         Parent = this
                     });
                 }
-                else if (this.Start.ToSeconds() < this.StartTime.ToSeconds() && this.StartTime.ToSeconds() > 0 && this.End.ToSeconds() > this.StartTime.ToSeconds() && this.End.ToSeconds() <= this.StartTimeTimelineRow.ChangeTime.ToSeconds())
-                {
-                    this.Childs.Add(new TimeBlockModelPlayAudioSource
-                    {
-                        ControlTargetID = this.ControlTargetID,
-                        EndInBytes = this.EndInBytes,
-                        EqualLeft = this.EqualLeft,
-                        EqualRight = this.EqualRight,
-                        Id = this.Id,
-                        IsRegisterEvent = IsRegisterEvent,
-                        Name = this.Name,
-                        StartInBytes = this.StartInBytes,
-                        TimelineId = this.TimelineId,
-                        Start = this.Start,
-                        End = this.StartTime,
-                        AudioSource = this.AudioSource,
-                        Parent = this
-                    });
-                    this.Childs.Add(new TimeBlockModelPlayAudioSource
-                    {
-                        ControlTargetID = this.ControlTargetID,
-                        EndInBytes = this.EndInBytes,
-                        EqualLeft = this.EqualLeft,
-                        EqualRight = this.EqualRight,
-                        Id = this.Id,
-                        IsRegisterEvent = IsRegisterEvent,
-                        Name = this.Name,
-                        StartInBytes = this.StartInBytes,
-                        TimelineId = this.TimelineId,
-                        Start = this.StartTime,
-                        End = this.End,
-                        AudioSource = this.AudioSource,
-                        Parent = this
-                    });
-                }
-                else if (this.Start.ToSeconds() >= this.StartTimeTimelineRow.ChangeTime.ToSeconds() && this.StartTime.ToSeconds() >= 0 && this.End.ToSeconds() > this.StartTime.ToSeconds() && this.End.ToSeconds() <= this.StartTimeTimelineRow.ChangeTime.ToSeconds())
+                else if (this.Start.ToSeconds() < this.StartTime.ToSeconds() && this.StartTime.ToSeconds() > 0 && this.End.ToSeconds() > this.StartTime.ToSeconds() && this.End.ToSeconds() <= StartTimeTimelineRow.ChangeTime.ToSeconds())
                 {
                     this.Childs.Add(new TimeBlockModelPlayAudioSource
                     {
@@ -282,8 +248,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         Parent = this
                     });
                 }
-                else if (this.Start.ToSeconds() >= this.StartTime.ToSeconds() && this.Start.ToSeconds() < this.StartTimeTimelineRow.ChangeTime.ToSeconds()
-                    && this.StartTime.ToMinutes() > 0 && this.End.ToSeconds() >= this.StartTimeTimelineRow.ChangeTime.ToSeconds())
+                else if (this.Start.ToSeconds() >= StartTimeTimelineRow.ChangeTime.ToSeconds() && this.StartTime.ToSeconds() >= 0 && this.End.ToSeconds() > this.StartTime.ToSeconds() && this.End.ToSeconds() <= StartTimeTimelineRow.ChangeTime.ToSeconds())
                 {
                     this.Childs.Add(new TimeBlockModelPlayAudioSource
                     {
@@ -297,7 +262,43 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         StartInBytes = this.StartInBytes,
                         TimelineId = this.TimelineId,
                         Start = this.Start,
-                        End = this.StartTimeTimelineRow.ChangeTime,
+                        End = this.StartTime,
+                        AudioSource = this.AudioSource,
+                        Parent = this
+                    });
+                    this.Childs.Add(new TimeBlockModelPlayAudioSource
+                    {
+                        ControlTargetID = this.ControlTargetID,
+                        EndInBytes = this.EndInBytes,
+                        EqualLeft = this.EqualLeft,
+                        EqualRight = this.EqualRight,
+                        Id = this.Id,
+                        IsRegisterEvent = IsRegisterEvent,
+                        Name = this.Name,
+                        StartInBytes = this.StartInBytes,
+                        TimelineId = this.TimelineId,
+                        Start = this.StartTime,
+                        End = this.End,
+                        AudioSource = this.AudioSource,
+                        Parent = this
+                    });
+                }
+                else if (this.Start.ToSeconds() >= this.StartTime.ToSeconds() && this.Start.ToSeconds() < StartTimeTimelineRow.ChangeTime.ToSeconds()
+                    && this.StartTime.ToMinutes() > 0 && this.End.ToSeconds() >= StartTimeTimelineRow.ChangeTime.ToSeconds())
+                {
+                    this.Childs.Add(new TimeBlockModelPlayAudioSource
+                    {
+                        ControlTargetID = this.ControlTargetID,
+                        EndInBytes = this.EndInBytes,
+                        EqualLeft = this.EqualLeft,
+                        EqualRight = this.EqualRight,
+                        Id = this.Id,
+                        IsRegisterEvent = IsRegisterEvent,
+                        Name = this.Name,
+                        StartInBytes = this.StartInBytes,
+                        TimelineId = this.TimelineId,
+                        Start = this.Start,
+                        End = StartTimeTimelineRow.ChangeTime,
                         AudioSource = this.AudioSource,
                         Parent = this
                     });
@@ -322,8 +323,8 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                         Parent = this
                     });
                 }
-                else if (this.StartTime.ToSeconds() == 0 && this.Start.ToSeconds() <= this.StartTimeTimelineRow.ChangeTime.ToSeconds()
-                    && this.StartTimeTimelineRow.ChangeTime.ToSeconds() > 0 && this.End.ToSeconds() >= this.StartTimeTimelineRow.ChangeTime.ToSeconds())
+                else if (this.StartTime.ToSeconds() == 0 && this.Start.ToSeconds() <= StartTimeTimelineRow.ChangeTime.ToSeconds()
+                    && StartTimeTimelineRow.ChangeTime.ToSeconds() > 0 && this.End.ToSeconds() >= StartTimeTimelineRow.ChangeTime.ToSeconds())
                 {
                     this.Childs.Add(new TimeBlockModelPlayAudioSource
                     {

@@ -14,6 +14,8 @@ using WELVINIA.Infrastructure.Utilities;
 using WELVINIA.Infrastructure.Validation;
 using WELVINIA.Infrastructure;
 using WELVINIA.Infrastructure.Enums;
+using ByteConverter = WELVINIA.Infrastructure.Converter.ByteConverter;
+using StringConverter = WELVINIA.Infrastructure.Converter.StringConverter;
 
 namespace WELVINIA.Framework.Domain.Setting
 {
@@ -754,7 +756,7 @@ namespace WELVINIA.Framework.Domain.Setting
                 for (int index = 0; index < 7; index++)
                 {
                     weeklyProgram = this.Programs
-                        .Where(p => p.ID == Convert.ToByte(this.WeeklySchedules[index]))
+                        .Where(w => w.ID == Convert.ToByte(this.WeeklySchedules[index]))
                         .FirstOrDefault();
 
                     if (weeklyProgram != null)

@@ -298,7 +298,7 @@ namespace WELVINIA.Framework.Domain.AudioSetting
                         var sd = sdMessages.FirstOrDefault(sd1 => sd1.IDInNo == this.Items[index].SDMessage.IDInNo);
                         if (sd != null)
                         {
-                            sd.SilentTime = this.Items[index].SDMessage.SilentTime;
+                            sd.SilentTime = this.Items[index].SilentTime;
                             this.Items[index].SDMessage = sd;
                         }
                     }

@@ -51,7 +51,7 @@ namespace WELVINIA.Framework.Network.Command
                     }
                     else if (RequestClass == 1)
                     {
-                        return CommandAction.Upload;
+                        return CommandAction.Download;
                     }
                     else
                     {

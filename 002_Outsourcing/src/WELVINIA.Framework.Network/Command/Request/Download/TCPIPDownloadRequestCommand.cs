@@ -48,7 +48,7 @@ namespace WELVINIA.Framework.Network.Command.Request.Download
                 {
                     logString = logData.CommandString + System.Environment.NewLine;
                     if (logData.ReturnCode == 0)
-                        logString += "ポート番号" + ByteConverter.ConvertByteArrayToInt16(logData.Parameter);
+                        logString += "ポート番号" + ByteConverter.ConvertByteArrayToUInt16(logData.Parameter);
                 }
             }
 

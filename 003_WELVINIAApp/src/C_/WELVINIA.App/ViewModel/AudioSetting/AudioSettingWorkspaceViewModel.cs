@@ -1,6 +1,4 @@
-using WELVINIA.App.InteractionRequest;
 using WELVINIA.App.Model.AudioSetting;
-using WELVINIA.Framework.Domain.Event;
 using WELVINIA.Infrastructure.MVVM;
 using WELVINIA.Infrastructure.MVVM.Interactivity;
 using System.Collections.ObjectModel;

@@ -1,7 +1,5 @@
 using WELVINIA.App.Model.AudioSetting;
-using WELVINIA.App.Providers.AppManage;
 using WELVINIA.Framework.Network;
-using WELVINIA.App.Infrastructure.LogManager;
 using WELVINIA.Framework.Domain.AudioSetting;
 using WELVINIA.Infrastructure.Behavior;
 using WELVINIA.Infrastructure.Behavior.BehaviorWol;

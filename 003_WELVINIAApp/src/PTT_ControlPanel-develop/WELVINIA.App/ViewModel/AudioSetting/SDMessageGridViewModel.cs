@@ -359,8 +359,8 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                         session.AddTransaction(CommandPairs.WELVINIA_SOUND_DEL, CommandAction.UPLOAD, soundSourceDownloadSetting);
                         if (Utilities.Authentication.Authenticate(session) == Result.Ok)
                         {
-                            Files[index] = (DMRSDMessage)new DMRSDMessage(index + 1);
-                            father.Setting.audiosetting.SDMessages[index] = new DMRSDMessage(index + 1);
+                            Files[index] = targetDevice is DevicePT330 ? new WELVINIASimpleSDMessage(index + 1) : new DMRSDMessage(index + 1);
+                            father.Setting.audiosetting.SDMessages[index] = targetDevice is DevicePT330 ? new WELVINIASimpleSDMessage(index + 1) : new DMRSDMessage(index + 1);
                             CustomMessageBox.ShowDialogInfo(Resources.MsgOperationSuccess);
                         }
                     }

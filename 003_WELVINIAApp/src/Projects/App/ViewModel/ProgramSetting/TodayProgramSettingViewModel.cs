@@ -1,5 +1,4 @@
 using WELVINIA.App.Model.ProgramSetting;
-using WELVINIA.Framework.Utilities;
 using WELVINIA.App.Utilities;
 using WELVINIA.App.ViewModel.ProgramSetting.Program;
 using WELVINIA.Framework.Domain.ProgramSetting.Program;

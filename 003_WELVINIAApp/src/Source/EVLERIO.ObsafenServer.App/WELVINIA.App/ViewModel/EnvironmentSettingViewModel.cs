@@ -1,7 +1,6 @@
 using WELVINIA.App.Model;
 using WELVINIA.App.Utilities;
 using WELVINIA.Framework.Domain;
-using WELVINIA.Framework.Network.DTO;
 using WELVINIA.Framework.Resources.Properties;
 using WELVINIA.Infrastructure.MessageBox;
 using WELVINIA.Infrastructure.MVVM;

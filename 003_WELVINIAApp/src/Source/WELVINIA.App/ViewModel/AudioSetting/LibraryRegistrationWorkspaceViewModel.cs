@@ -13,7 +13,6 @@ using WELVINIA.Infrastructure.MVVM.Interactivity;
 using WELVINIA.Infrastructure.MVVM;
 using System.Threading;
 using WELVINIA.App.View.AudioSetting;
-using WELVINIA.Infrastructure.Log;
 using WELVINIA.App.View;
 using WELVINIA.App.Model;
 using WELVINIA.Framework.AudioLibrary;
@@ -22,7 +21,6 @@ using WELVINIA.Infrastructure.Behavior;
 using WELVINIA.Infrastructure.MessageBox;
 using WELVINIA.Infrastructure.MVVM.Messaging;
 using System.Windows.Controls;
-using WELVINIA.Framework.AudioLibrary.Trimming.IO;
 using WELVINIA.Framework.AudioLibrary.Trimming;
 using WELVINIA.Framework.AudioLibrary.Trimming.Data;
 
@@ -125,7 +123,6 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                     {
                         LibraryFolder.Files.Add(item);
                         this.Setting.LibraryFiles.Add(item);
-                        this.Father.AudioSetting.LibraryFiles.Add(item);
                         ((SDMessageRegistrationWorkSpaceViewModel)Father.Workspaces[1]).LibraryFolder.Files.Add(item);
                         this.LibraryFolder.Folder.Children.Add(item);
                     }
@@ -563,6 +560,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
 
                     if (isStatusValid)
                     {
+                        File.Move(audioFile.Path, newName);
                         audioFile.Name = name;
                         audioFile.Path = Path.GetDirectoryName(audioFile.Path) + "//" + name;
                     }
@@ -929,6 +927,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
             item.BitRate = ((WAVFile)file).WaveFmtChunk.BitRate;
             item.Channel = ((WAVFile)file).WaveFmtChunk.Channels;
             item.IsFileValid = ValidationWavAudioFile.CheckValidFormat(((WAVFile)file)); 
+            file.Dispose();
 
             return item;
         }

@@ -184,7 +184,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
 				{
 					foreach (var item in collection)
 					{
-						var playList = (WELVINIAPlayList)Playlist.Files.FirstOrDefault(p => p.Name == item.Name);
+						var playList = (WELVINIAPlayList)Playlist.Files.FirstOrDefault(p => ((WELVINIAPlayList)p).ID == item.ID);
 						if (playList != null)
 						{
 							playList.Items = item.Files.ToList();

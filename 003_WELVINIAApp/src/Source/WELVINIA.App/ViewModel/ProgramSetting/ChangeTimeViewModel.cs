@@ -43,9 +43,9 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Program
         {
             try
             {
-                    var start = HourInDay.Parse(((Validation.DateTimeViewModel)Content).SelectedHour, 
-                                                    ((Validation.DateTimeViewModel)Content).SelectedMinute,
-                                                    ((Validation.DateTimeViewModel)Content).SelectedSecond);
+                    var start = HourInDay.Parse(((DateTimeViewModel)Content).SelectedHour, 
+                                                    ((DateTimeViewModel)Content).SelectedMinute,
+                                                    ((DateTimeViewModel)Content).SelectedSecond);
                     if (start != null)
                     {
                         programSetting.ProgramSetting.Setting.ProgramChangeTime = start;

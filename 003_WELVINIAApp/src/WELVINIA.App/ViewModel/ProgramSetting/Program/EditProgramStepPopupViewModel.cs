@@ -72,35 +72,35 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Program
             if (par.Operator != Operator.Add)
             {
                 SelectedBlock =
-                    par.CurrentBlock.Parent != null
-                    ? par.CurrentBlock.Parent : par.CurrentBlock;
+                    ((TimeBlockModel)par.CurrentBlock).Parent != null
+                    ? ((TimeBlockModel)par.CurrentBlock).Parent : (TimeBlockModel)par.CurrentBlock;
             }
             else
             {
                 SelectedBlock = null;
                 
-                if (par.CurrentBlock.Start != null)
+                if (((TimeBlockModel)par.CurrentBlock).Start != null)
                 {
                     EditRegions[0].CurrentTime =
-                        new HourInDay((int)(new TimeSpan(par.CurrentBlock.Start.Hours, par.CurrentBlock.Start.Minutes, 0)).TotalSeconds);
+                        new HourInDay((int)(new TimeSpan(((TimeBlockModel)par.CurrentBlock).Start.Hours, ((TimeBlockModel)par.CurrentBlock).Start.Minutes, 0)).TotalSeconds);
                 }
                 else
                 {
-                    EditRegions[0].CurrentTime = par.CurrentBlock.Start;
+                    EditRegions[0].CurrentTime = ((TimeBlockModel)par.CurrentBlock).Start;
                 }
-                if (par.CurrentBlock.End != null)
+                if (((TimeBlockModel)par.CurrentBlock).End != null)
                 {
                     EditRegions[1].CurrentTime =
-                        new HourInDay((int)(new TimeSpan(par.CurrentBlock.End.Hours, par.CurrentBlock.End.Minutes, 0)).TotalSeconds);
+                        new HourInDay((int)(new TimeSpan(((TimeBlockModel)par.CurrentBlock).End.Hours, ((TimeBlockModel)par.CurrentBlock).End.Minutes, 0)).TotalSeconds);
                 }
                 else
                 {
-                    EditRegions[1].CurrentTime = par.CurrentBlock.End;
+                    EditRegions[1].CurrentTime = ((TimeBlockModel)par.CurrentBlock).End;
                 }
                 this.isOneShotPlay = isOneShotPlay;
             }
 
-            targetId = par.CurrentBlock.ControlTargetID;
+            targetId = ((TimeBlockModel)par.CurrentBlock).ControlTargetID;
         }
 
         #endregion
@@ -841,6 +841,26 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Program
             {
                 this.BlockUpdated(this, new TimelineBlockEventArg(Operator.Close, SelectedBlock));
             }
+        }
+
+        #endregion
+
+        #region Validate
+
+        /// <summary>
+        /// Checks the entered start and end times against the other steps of the row.
+        /// </summary>
+        /// <returns>true when the entered step is valid</returns>
+        public bool Validate()
+        {
+            TimeBlockModel currentBlock = Owner.CreateDefaultBlockModel(true);
+            currentBlock.Start = GetHourInDay(0);
+            currentBlock.End = GetHourInDay(1);
+            if (selectedBlock != null)
+            {
+                currentBlock.Id = selectedBlock.Id;
+            }
+            return !VerifyBlockOverride(currentBlock);
         }
 
         #endregion

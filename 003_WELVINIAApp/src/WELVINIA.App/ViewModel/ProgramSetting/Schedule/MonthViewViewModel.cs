@@ -8,6 +8,7 @@ using WELVINIA.Infrastructure.MVVM;
 using WELVINIA.Infrastructure.Utilities;
 using WELVINIA.Framework.Domain.ProgramSetting.Program;
 using WELVINIA.Framework.Domain.ProgramSetting.Schedule;
+using Constant = WELVINIA.Framework.Domain.ProgramSetting.Schedule.Constant;
 using WELVINIA.Framework.Resources.Properties;
 using System;
 using System.Collections.Generic;

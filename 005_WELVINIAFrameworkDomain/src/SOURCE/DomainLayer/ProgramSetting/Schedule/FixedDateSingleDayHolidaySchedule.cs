@@ -6,7 +6,7 @@ using System.Security.Permissions;
 namespace WELVINIA.Framework.Domain.ProgramSetting.Schedule
 {
     [Serializable]
-    public class FixedDateSingleDayHolidaySchedule : SingleDayHolidaySchedule
+    public class FixedDateSingleDayHolidaySchedule : SingleHolidaySchedule
     {
         public FixedDateSingleDayHolidaySchedule(SerializationInfo info, StreamingContext context) : base(info, context)
         {

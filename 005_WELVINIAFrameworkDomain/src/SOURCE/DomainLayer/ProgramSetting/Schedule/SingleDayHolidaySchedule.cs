@@ -8,7 +8,7 @@ using System.Security.Permissions;
 namespace WELVINIA.Framework.Domain.ProgramSetting.Schedule
 {
     [Serializable]
-    public abstract class SingleDayHolidaySchedule : HolidaySchedule
+    public abstract class SingleHolidaySchedule : HolidaySchedule
     {
 
         /// <summary>
@@ -17,12 +17,12 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Schedule
         public HolidaySchedule Substitude { set; get; }
 
 
-        public SingleDayHolidaySchedule(SerializationInfo info, StreamingContext context) : base(info, context)
+        public SingleHolidaySchedule(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             //do nothing
         }
 
-        public SingleDayHolidaySchedule() : base()
+        public SingleHolidaySchedule() : base()
         {
             //Do nothing
         }

@@ -35,7 +35,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Schedule
             Dictionary<DateTime, HolidaySchedule> entries = new Dictionary<DateTime, HolidaySchedule>();
             foreach (var sh in scheduledHolidays)
             {
-                entries.Add(sh.Date, sh);
+                entries[sh.Date] = sh;
             }
 
             foreach (var sh in scheduledHolidays)
@@ -51,7 +51,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Schedule
         }
         private void BuildSubstitues()
         {
-            var holidaysForShiftDate = scheduledHolidays.Where(s => s is SingleDayHolidaySchedule && ((SingleDayHolidaySchedule)s).Substitude != null).Select(s => ((SingleDayHolidaySchedule)s).Substitude).AsEnumerable();
+            var holidaysForShiftDate = scheduledHolidays.Where(s => s is SingleHolidaySchedule && ((SingleHolidaySchedule)s).Substitude != null).Select(s => ((SingleHolidaySchedule)s).Substitude).AsEnumerable();
             if (holidaysForShiftDate != null && holidaysForShiftDate.Count() > 0)
             {
                 foreach (var schedule in holidaysForShiftDate)
@@ -59,8 +59,8 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Schedule
                     while (IsExistHoliday(schedule))
                     {
                         schedule.Date = schedule.Date.AddDays(1);
-                        schedule.Description = Description;
                     }
+                    schedule.Description = Description;
                     schedules.Add(schedule);
                 }
             }

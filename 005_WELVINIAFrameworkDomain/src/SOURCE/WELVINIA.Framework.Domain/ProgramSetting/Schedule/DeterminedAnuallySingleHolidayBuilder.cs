@@ -16,7 +16,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Schedule
         public override void BuildHoliday()
         {
             var day = CalculateDay();
-            this.Schedule = new FixedDateSingleDayHolidaySchedule()
+            this.Schedule = new DetermintedAnnuallySingleDayHoliday()
             {
                  Date= new DateTime(Year, Month, day),
                  Description = Description,

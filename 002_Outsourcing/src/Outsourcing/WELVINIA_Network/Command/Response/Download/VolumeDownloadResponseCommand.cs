@@ -25,7 +25,7 @@ namespace WELVINIA.Framework.Network.Command.Response.Download
         /// <returns>データ部に格納できるクラスの型</returns>
         public override Type ExpectedSettingType
         {
-            get { return typeof(WELVINIAVolumeSetting); }
+            get { return typeof(WELVINIAVolumeDownloadSetting); }
         }
     }
 }

@@ -83,7 +83,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                 time = new TimeSpan(StartHour, startMinute, startSecond).TotalMilliseconds;
                 Minutes = value == Duration.Hours ? Generate(Duration.Minutes) : Generate(59);
                 StartMinute = StartMinute < Minutes.Count ? StartMinute : 0;                  
-                OnPropertyChanged("StartTime");              
+                OnPropertyChanged("Time");              
                 
             }
             get { return startHour; }
@@ -120,6 +120,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                 SetProperty(ref startMilliSecond, value);
                 time = new TimeSpan(0, StartHour, startMinute, startSecond, StartMilliSecond).TotalMilliseconds;
                 OnPropertyChanged("Time");
+                if (ChangeTimes != null) ChangeTimes();
             }
             get { return startMilliSecond; }
         }

@@ -275,6 +275,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                         audioFile = AudioFileFactory.CreateAudioFile(folderItem.Path);
                         audioFile.SlientTime = 0f;
                         listAudioFile.Add(audioFile);
+                        audioFile.Dispose();
                     }
                     else if (item is WELVINIAPlayList)
                     {
@@ -310,6 +311,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                             audioFile = AudioFileFactory.CreateAudioFile(((WELVINIAFolderItem)item).Path);
                             audioFile.SlientTime = 0f;
                             listAudioFile.Add(audioFile);
+                            audioFile.Dispose();
                         }
 
                     }

@@ -2,7 +2,6 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Program
 {
     using WELVINIA.Framework.Domain.ProgramSetting.Program;
     using WELVINIA.Framework.Resources.Properties;
-    using WELVINIA.Infrastructure.Messages;
     using WELVINIA.Infrastructure.MVVM;
     using WELVINIA.Infrastructure.Utilities;
     using System;
@@ -95,9 +94,9 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Program
 
             if (CustomMessageBox.ShowDialogConfirm(Resources.ConfirmCopyToProgram, WELVINIAMessageBoxButton.YesNo) == WELVINIAMessageBoxResult.Yes)
             {
-                MemoryStream destinationSettings = SerializationService.SerializeToStream(this.DestinationProgram.Settings);             
-                this.sourceProgram.Settings.Clear();
-                this.sourceProgram.Settings = (List<ScheduleTimeline>)SerializationService.DeserializeFromStream(destinationSettings);
+                MemoryStream destinationSettings = SerializationService.SerializeToStream(this.sourceProgram.Settings);             
+                this.DestinationProgram.Settings.Clear();
+                this.DestinationProgram.Settings = (List<ScheduleTimeline>)SerializationService.DeserializeFromStream(destinationSettings);
                 if (this.UpdatePrograms != null)
                 {
                     this.UpdatePrograms(sourceProgram, null);

@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using WELVINIA.Framework.Domain.ProgramSetting.Program;
 using WELVINIA.Framework.Domain;
 using WELVINIA.App.Utilities;
-using WELVINIA.Framework.Domain.FileSystem;
-using WELVINIA.Infrastructure.Exceptions;
 
 namespace WELVINIA.App.ViewModel.ProgramSetting.Program
 {

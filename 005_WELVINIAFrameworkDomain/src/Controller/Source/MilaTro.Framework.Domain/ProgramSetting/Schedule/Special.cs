@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 namespace WELVINIA.Framework.Domain.ProgramSetting.Schedule
 {
     [Serializable]
-    public class FixedDayOfWeekSingleDayHoliday : SingleDayHolidaySchedule
+    public class FixedDayOfWeekSingleDayHoliday : SingleHolidaySchedule
     {
         public byte Day { get; set; }
         public byte Month { get; set; }
@@ -47,21 +47,21 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Schedule
     }
 
     [Serializable]
-    public class DetermintedAnnuallySingleDayHoliday : SingleDayHolidaySchedule, ISerializable
+    public class DetermintedAnnuallySingleDayHoliday : SingleHolidaySchedule, ISerializable
     {
         public DetermintedAnnuallySingleDayHoliday() : base() { }
         public DetermintedAnnuallySingleDayHoliday(SerializationInfo info, StreamingContext context) : base(info, context) { }
     }
 
     [Serializable]
-    public class SubstitudeDaySingleDayHoliday : SingleDayHolidaySchedule, ISerializable
+    public class SubstitudeDaySingleDayHoliday : SingleHolidaySchedule, ISerializable
     {
         public SubstitudeDaySingleDayHoliday() : base() { }
         public SubstitudeDaySingleDayHoliday(SerializationInfo info, StreamingContext context) : base(info, context) { }
     }
 
     [Serializable]
-    public class SandwichedDaySingleDayHoliday : SingleDayHolidaySchedule, ISerializable
+    public class SandwichedDaySingleDayHoliday : SingleHolidaySchedule, ISerializable
     {
         public HolidaySchedule Left { get; set; }
         public HolidaySchedule Right { get; set; }

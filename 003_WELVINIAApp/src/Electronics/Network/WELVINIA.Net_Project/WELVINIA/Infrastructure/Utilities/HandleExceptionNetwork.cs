@@ -45,7 +45,8 @@ namespace WELVINIA.Infrastructure.Utilities
             }
             else if (ex is ConnetToUnitException)
             {
-                CustomMessageBox.ShowDialogError(Resources.ErrorCodeNetworkTimeout);
+                System.Windows.Application.Current.Dispatcher.Invoke(
+                    delegate() { CustomMessageBox.ShowDialogError(Resources.ErrorCodeNetworkTimeout); });
             }
             else if (ex is HashValueMismatchingException)
             {

@@ -6,12 +6,12 @@ namespace WELVINIA.App.Model.ProgramSetting
 {
     public static class Constant
     {
-        public static WELVINIAProgram NO_PRGRAM = new WELVINIAProgram(0, "No Program");
-        public static WELVINIAProgram NO_PRGRAM_JP = new WELVINIAProgram(0, "プログラムなし");
+        public static WELVINIAProgram NO_PRGRAM = Framework.Domain.ProgramSetting.Schedule.Constant.NO_PRGRAM;
+        public static WELVINIAProgram NO_PRGRAM_JP = Framework.Domain.ProgramSetting.Schedule.Constant.NO_PRGRAM_JP;
 
         public static String Program = "Program";
         public static String Program_JP = "プログラム";
 
-        public static WELVINIAProgram WEEKLY_PRGRAM = new WELVINIAProgram(255, Resources.LabelWeeklyProgram); 
+        public static WELVINIAProgram WEEKLY_PRGRAM = Framework.Domain.ProgramSetting.Schedule.Constant.WEEKLY_PRGRAM;
     }
 }

@@ -1,0 +1,70 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace WELVINIA.Infrastructure.MessageBox
+{
+    /// <summary>
+    /// A modal window shown while a worker thread runs: a title, a text, a running progress bar and a Cancel button.
+    /// Cancel raises CancelHandler; the owner of the work closes the window.
+    /// </summary>
+    public class ShowProgress : Window
+    {
+        private readonly TextBlock contentText;
+
+        public ShowProgress()
+        {
+            this.Width = 360;
+            this.SizeToContent = SizeToContent.Height;
+            this.ResizeMode = ResizeMode.NoResize;
+            this.ShowInTaskbar = false;
+            this.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+
+            Window owner = DialogOwner.GetOwner();
+            if (owner != null)
+            {
+                this.Owner = owner;
+                this.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            }
+
+            StackPanel root = new StackPanel { Margin = new Thickness(12) };
+            this.contentText = new TextBlock { TextWrapping = TextWrapping.Wrap };
+            root.Children.Add(this.contentText);
+            root.Children.Add(new ProgressBar { IsIndeterminate = true, Height = 18, Margin = new Thickness(0, 10, 0, 0) });
+
+            Button cancelButton = new Button
+            {
+                Content = "Cancel",
+                MinWidth = 75,
+                Padding = new Thickness(8, 2, 8, 2),
+                Margin = new Thickness(0, 12, 0, 0),
+                HorizontalAlignment = HorizontalAlignment.Right
+            };
+            cancelButton.Click += (sender, e) =>
+            {
+                Action handler = this.CancelHandler;
+                if (handler != null)
+                {
+                    handler();
+                }
+            };
+            root.Children.Add(cancelButton);
+
+            base.Content = root;
+        }
+
+        /// <summary>
+        /// Raised when the user presses Cancel.
+        /// </summary>
+        public event Action CancelHandler;
+
+        /// <summary>
+        /// The text shown above the progress bar.
+        /// </summary>
+        public new string Content
+        {
+            get { return this.contentText.Text; }
+            set { this.contentText.Text = value; }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace WELVINIA.Infrastructure.Validation
+{
+    public interface IValidable
+    {
+        bool Validate();
+
+        ValidationResult Validate(string message);
+    }
+}
