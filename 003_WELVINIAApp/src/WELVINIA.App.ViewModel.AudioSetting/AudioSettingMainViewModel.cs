@@ -256,6 +256,8 @@ namespace WELVINIA.App.ViewModel.AudioSetting
 
                 if (isCancelled)
                 {
+                    // CancelSave has put back the setting as it was before the save
+                    RefreshSettingWorkspaces();
                     return;
                 }
                 if (returnException != null)

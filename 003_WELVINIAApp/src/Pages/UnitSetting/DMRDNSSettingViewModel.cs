@@ -7,7 +7,6 @@ using WELVINIA.Framework.Network.Domain.Constant;
 using WELVINIA.Framework.Network.Session;
 using WELVINIA.Framework.Resources.Properties;
 using WELVINIA.Infrastructure;
-using WELVINIA.Infrastructure.ApplicationException;
 using WELVINIA.Infrastructure.MessageBox;
 using WELVINIA.Infrastructure.MVVM;
 using WELVINIA.Infrastructure.Utilities.Network;

@@ -76,8 +76,8 @@ namespace WELVINIA.App.Model
             }
         }
 
-        private Program.AudioSource audioSource;
-        public Program.AudioSource AudioSource
+        private AudioSource audioSource;
+        public AudioSource AudioSource
         {
             get
             {
@@ -308,6 +308,9 @@ namespace WELVINIA.App.Model
                     if(session.Transactions[volumeDownloadSettingIndex].ExecutionResult == 0)
                     {
                         this.VolumeDownloadSetting = (WELVINIAVolumeDownloadSetting)session.Transactions[volumeDownloadSettingIndex].OutputSetting;
+                    }
+                    else
+                    {
                         HandleExceptionNetwork.HandleException(UnitNetworkIFExecptionFactory.GetExceptionOnError(session.Transactions[volumeDownloadSettingIndex].ExecutionResult));
                     }
                     

@@ -7,6 +7,7 @@ using WELVINIA.Framework.Domain.ProgramSetting.Program;
 using WELVINIA.Framework.Domain.AudioSetting;
 using WELVINIA.Infrastructure.Utilities;
 using WELVINIA.Framework.Resources;
+using Properties = WELVINIA.Framework.Resources.Properties;
 using WELVINIA.Infrastructure.MVVM;
 using System.Linq;
 

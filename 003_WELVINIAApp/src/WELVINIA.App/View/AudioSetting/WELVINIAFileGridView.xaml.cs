@@ -44,6 +44,20 @@ namespace WELVINIA.App.View.AudioSetting
             Messenger.Default.Register<int>(this, "GridFolderFocus", index => OnFocusRowMessage("GridFolderFocus", index));
             Messenger.Default.Register<int>(this, "GridSdMessageFocus", index => OnFocusRowMessage("GridSdMessageFocus", index));
             Messenger.Default.Register<int>(this, "GridPlaylistFocus", index => OnFocusRowMessage("GridPlaylistFocus", index));
+            Messenger.Default.Register<WELVINIAFileGridView>(this, "FileGridSelected", OnOtherGridSelected);
+            Messenger.Default.Register<string>(this, "UnselectAllCells", OnUnselectAllCellsMessage);
+        }
+
+        /// <summary>
+        /// The view model of the screen part holding this grid (the workspace or the dialog).
+        /// </summary>
+        private object Owner
+        {
+            get
+            {
+                FrameworkElement parent = Parent as FrameworkElement;
+                return parent != null ? parent.DataContext : null;
+            }
         }
 
         /// <summary>
@@ -148,6 +162,12 @@ namespace WELVINIA.App.View.AudioSetting
                 return;
             }
 
+            // the workspaces act on the one grid that has a selection: a row chosen here unselects the other grids
+            if (e.AddedItems.Count > 0 && grid.IsKeyboardFocusWithin)
+            {
+                Messenger.Default.Send<WELVINIAFileGridView>(this, "FileGridSelected");
+            }
+
             IList selected = new ArrayList(grid.SelectedItems);
 
             WELVINIAFileGridViewModel fileGrid = DataContext as WELVINIAFileGridViewModel;
@@ -179,6 +199,23 @@ namespace WELVINIA.App.View.AudioSetting
             }
 
             CommandManager.InvalidateRequerySuggested();
+        }
+
+        private void OnOtherGridSelected(WELVINIAFileGridView other)
+        {
+            if (other != this && Owner != null && object.ReferenceEquals(other.Owner, Owner))
+            {
+                grid.UnselectAll();
+            }
+        }
+
+        private void OnUnselectAllCellsMessage(string count)
+        {
+            // sent when a click on a row has placed the staged files (count) there: the row is left unselected for the next click
+            if (count != "0" && (DataContext is SDMessageGridViewModel || DataContext is SelectedPlayListGridViewViewModel))
+            {
+                Dispatcher.BeginInvoke(new System.Action(() => grid.UnselectAll()));
+            }
         }
 
         private void OnSelectAllMessage(string message)

@@ -26,7 +26,7 @@ namespace WELVINIA.App.ViewModel.UnitSetting
         public IPAddressItemViewModel(string name, IPAddressBytes ipaddress, IPAddressMode mode)
         {
             this.Name = name;
-            this.IPAddress = ipaddress;
+            this.IPAddress = ipaddress ?? new IPAddressBytes("");
             this.Mode = mode;
 
         }
@@ -96,7 +96,7 @@ namespace WELVINIA.App.ViewModel.UnitSetting
                 if (IPAddress != null)
                 {
                     string[] addr = IPAddress.ToString().Split('.');
-                    ipaddress2 = addr[1];
+                    ipaddress2 = addr.Length > 1 ? addr[1] : "";
                 }
                 return ipaddress2;
             }
@@ -122,7 +122,7 @@ namespace WELVINIA.App.ViewModel.UnitSetting
                 if (IPAddress != null)
                 {
                     string[] addr = IPAddress.ToString().Split('.');
-                    ipaddress3 = addr[2];
+                    ipaddress3 = addr.Length > 2 ? addr[2] : "";
                 }
                 return ipaddress3;
             }
@@ -149,7 +149,7 @@ namespace WELVINIA.App.ViewModel.UnitSetting
                 if (IPAddress != null)
                 {
                     string[] addr = IPAddress.ToString().Split('.');
-                    ipaddress4 = addr[3];
+                    ipaddress4 = addr.Length > 3 ? addr[3] : "";
                 }
                 return ipaddress4;
             }

@@ -292,6 +292,7 @@ namespace WELVINIA.App.ViewModel.UnitSetting
             if (this.unitSetting.DownloadSettingData != null)
             {
                 downloadsettingvm = new WELVINIAEquipmentDownloadSettingViewModel(this.unitSetting.DownloadSettingData);
+                networkvm.MACAddress = downloadsettingvm.MacAddress;
                 downloadsettingvm.CloseUnitSettingScreen += new Action(CloseUnitSettingFromUnitSettingViewModel);
             }
 

@@ -1,12 +1,10 @@
 using WELVINIA.Framework.Domain;
-using WELVINIA.Infrastructure.Log;
 using System;
 
 namespace WELVINIA.App.ViewModel
 {
     using WELVINIA.App.Model;
     using WELVINIA.App.Utilities;
-    using WELVINIA.Framework.Domain.FileSystem;
     using WELVINIA.Infrastructure;
     using WELVINIA.Infrastructure.MVVM;
     using WELVINIA.Infrastructure.Validation;

@@ -240,7 +240,7 @@ namespace WELVINIA.App.ViewModel
         public AudioSource AudioSource
         {
             get { return audioSource; }
-            private set
+            set
             {
                 SetProperty(ref audioSource, value);
                 if (this.RemoteControlModel.ProgramExecutionStatusSetting != null && audioSource != null)
@@ -367,7 +367,7 @@ namespace WELVINIA.App.ViewModel
         {
             try
             {
-                OnLoad(null, UpdateType.StatusOnly);
+                OnLoad(isLoaded => { }, UpdateType.StatusOnly);
                 CustomMessageBox.ShowDialogInfo(Resources.MsgOperationSuccess);
             }
             catch (Exception)

@@ -1,4 +1,3 @@
-using WELVINIA.App.Tool;
 using WELVINIA.Framework.Domain;
 using WELVINIA.Framework.Domain.Setting;
 using WELVINIA.Framework.Network.Domain.Constant;
@@ -8,7 +7,6 @@ using WELVINIA.Infrastructure.Enums;
 using WELVINIA.Infrastructure.MessageBox;
 using WELVINIA.Infrastructure.MVVM;
 using WELVINIA.Infrastructure.Utilities.Network;
-using WELVINIA.Infrastructure.Utilities.Tool;
 using WELVINIA.Infrastructure.Validation;
 using System;
 using System.Windows.Input;

@@ -9,7 +9,6 @@ using WELVINIA.Infrastructure.Validation;
 using WELVINIA.Framework.Domain;
 using WELVINIA.Infrastructure.Utilities.Network;
 using WELVINIA.Infrastructure;
-using WELVINIA.App.ViewModel.Tab;
 using WELVINIA.App.Utilities;
 
 namespace WELVINIA.App.ViewModel.UnitSetting

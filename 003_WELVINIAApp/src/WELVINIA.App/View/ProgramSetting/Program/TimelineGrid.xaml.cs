@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
+using WELVINIA.App.ViewModel.ProgramSetting.Program;
 using WELVINIA.Controls.ZendeBex.Controls;
 
 namespace WELVINIA.App.View.ProgramSetting.Program
@@ -27,6 +29,18 @@ namespace WELVINIA.App.View.ProgramSetting.Program
                 viewers.Add(header.Viewer);
                 CollectRowViewers(rows, viewers);
                 return viewers;
+            }
+        }
+
+        /// <summary>
+        /// A drag that ends over the column header ends without a step
+        /// </summary>
+        private void ColumnHeader_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            var grid = DataContext as TimelineGridViewModel;
+            if (grid != null)
+            {
+                grid.MouseUpCommand.Execute(null);
             }
         }
 

@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace WELVINIA.App.View.UnitSetting
+{
+    public partial class UnitSettingView : Window
+    {
+        public UnitSettingView()
+        {
+            InitializeComponent();
+        }
+    }
+}
