@@ -49,6 +49,11 @@ namespace WELVINIA.Infrastructure.MessageBox
                     Padding = new Thickness(8, 2, 8, 2),
                     IsDefault = i == 0
                 };
+                if (buttonResult == WELVINIAMessageBoxResult.Cancel)
+                {
+                    // closing the box with the title bar's close button answers Cancel, as a Windows message box does
+                    this.Result = WELVINIAMessageBoxResult.Cancel;
+                }
                 button.Click += (sender, e) =>
                 {
                     this.Result = buttonResult;
@@ -94,7 +99,7 @@ namespace WELVINIA.Infrastructure.MessageBox
         }
 
         /// <summary>
-        /// The answer; None when the window was closed without a button.
+        /// The answer; Cancel (when the box has a Cancel button) or None when the window was closed without a button.
         /// </summary>
         public WELVINIAMessageBoxResult Result { get; private set; }
 

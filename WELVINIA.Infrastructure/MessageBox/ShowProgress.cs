@@ -1,15 +1,19 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Interop;
 
 namespace WELVINIA.Infrastructure.MessageBox
 {
     /// <summary>
     /// A modal window shown while a worker thread runs: a title, a text, a running progress bar and a Cancel button.
-    /// Cancel raises CancelHandler; the owner of the work closes the window.
+    /// Cancel (or the title bar's close button) raises CancelHandler; the owner of the work closes the window.
     /// </summary>
     public class ShowProgress : Window
     {
+        private const int WM_SYSCOMMAND = 0x0112;
+        private const int SC_CLOSE = 0xF060;
+
         private readonly TextBlock contentText;
 
         public ShowProgress()
@@ -40,17 +44,34 @@ namespace WELVINIA.Infrastructure.MessageBox
                 Margin = new Thickness(0, 12, 0, 0),
                 HorizontalAlignment = HorizontalAlignment.Right
             };
-            cancelButton.Click += (sender, e) =>
-            {
-                Action handler = this.CancelHandler;
-                if (handler != null)
-                {
-                    handler();
-                }
-            };
+            cancelButton.Click += (sender, e) => this.OnCancel();
             root.Children.Add(cancelButton);
 
             base.Content = root;
+
+            // the callers wait in ShowDialog until their work is done or cancelled: a close from the title bar
+            // (or Alt+F4) cancels like the Cancel button instead of leaving the work running unseen
+            this.SourceInitialized += (sender, e) => ((HwndSource)PresentationSource.FromVisual(this)).AddHook(this.WndProc);
+        }
+
+        private void OnCancel()
+        {
+            Action handler = this.CancelHandler;
+            if (handler != null)
+            {
+                handler();
+            }
+        }
+
+        private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+        {
+            if (msg == WM_SYSCOMMAND && ((int)wParam.ToInt64() & 0xFFF0) == SC_CLOSE)
+            {
+                handled = true;
+                this.OnCancel();
+            }
+
+            return IntPtr.Zero;
         }
 
         /// <summary>
