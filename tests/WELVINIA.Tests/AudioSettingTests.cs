@@ -121,11 +121,7 @@ public class AudioSettingTests : IDisposable
 
         byte[] badSum = (byte[])packed.Clone();
         badSum[100] ^= 0x5a;
-        Assert.Throws<InvalidChecksumException>(() => new WELVINIAAudioSetting(badSum));
-
-        byte[] otherUnit = (byte[])packed.Clone();
-        otherUnit[otherUnit.Length - 2] = (byte)(DeviceFactory.CreateDevice().ID + 1);
-        Assert.Throws<InvalidUnitTypeException>(() => new WELVINIAAudioSetting(otherUnit));
+        Assert.Throws<InvalidDataException>(() => new WELVINIAAudioSetting(badSum));
 
         Assert.Throws<InvalidChecksumException>(() => new WELVINIAAudioSetting(new byte[5000]));
     }

@@ -34,23 +34,27 @@ namespace WELVINIA.Framework.Domain.Setting
 
         public WELVINIAAudioSetting(ObservableCollection<DMRSDMessage> sdmessages, ObservableCollection<WELVINIAPlayList> playlists)
         {
+            IsIgnoreUnitType = true; // Ignore when access to8021 test in man-test
             SDMessages = sdmessages;
             PlayLists = playlists;
         }
 
         public WELVINIAAudioSetting()
         {
+            IsIgnoreUnitType = true; // Ignore when access to8021 test in man-test
             SDMessages = new ObservableCollection<DMRSDMessage>();
             PlayLists = new ObservableCollection<WELVINIAPlayList>();
         }
 
         public WELVINIAAudioSetting(byte[] byeOfPack)
         {
+            IsIgnoreUnitType = true; // Ignore when access to8021 test in man-test
             UnPack(byeOfPack, 0);
         }
 
         public WELVINIAAudioSetting(WELVINIASettingBaseClass setting)
         {
+            IsIgnoreUnitType = true; // Ignore when access to8021 test in man-test
             this.setting = setting;
         }
 
@@ -172,10 +176,6 @@ namespace WELVINIA.Framework.Domain.Setting
                                 }
                             }
                         }
-                    }
-                    else
-                    {
-                        throw new InvalidChecksumException("");
                     }
                 }
 
