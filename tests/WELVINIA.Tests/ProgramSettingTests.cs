@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using DeviceStandIn;
 using WELVINIA.App.Model.ProgramSetting;
@@ -55,7 +56,7 @@ namespace WELVINIA.Tests
         /// <summary>
         /// Adds a step to the volume row of the program as the program editor does: EditProgramViewModel.PopulateSetting
         /// hands the program's volume timelines to its volume grid, whose row opens the step editor
-        /// (TimelineRowViewModel.ShowEditForm) and applies its BlockUpdated (OnBlockUpdated, protected: done here).
+        /// (TimelineRowViewModel.ShowEditForm, whose view is WPF) and applies its BlockUpdated (OnBlockUpdated, protected).
         /// EditProgramViewModel itself refers to the WPF-bound ProgramSettingViewModel.
         /// </summary>
         private static EditProgramStepPopupViewModel AddVolumeStep(WELVINIAProgram program, string start, string end, int volume)
@@ -66,11 +67,8 @@ namespace WELVINIA.Tests
             TimeBlockModel block = row.CreateDefaultBlockModel();
             block.Start = null;
             var step = new EditProgramStepPopupViewModel(new TimelineBlockClickedParameter(Operator.Add, row.Timeline.Timelines, block), row);
-            step.BlockUpdated += (sender, e) =>
-            {
-                if (e.Operator == Operator.Add)
-                    row.Timeline.Timelines.Add(e.BlockData);
-            };
+            step.BlockUpdated += (EventHandler<TimelineBlockEventArg>)Delegate.CreateDelegate(typeof(EventHandler<TimelineBlockEventArg>), row,
+                typeof(TimelineRowViewModel).GetMethod("OnBlockUpdated", BindingFlags.NonPublic | BindingFlags.Instance));
             string[] s = start.Split(':'), t = end.Split(':');
             step.EditRegions[0].SelectedHour = s[0]; step.EditRegions[0].SelectedMinute = s[1]; step.EditRegions[0].SelectedSecond = s[2];
             step.EditRegions[1].SelectedHour = t[0]; step.EditRegions[1].SelectedMinute = t[1]; step.EditRegions[1].SelectedSecond = t[2];
@@ -132,13 +130,18 @@ namespace WELVINIA.Tests
         [Fact]
         public void StepEditor_EditStepTimes_AndOneShotAudioStep()
         {
-            // the step just added stays selected in the step editor; its end time is changed (EditCommand)
+            // a row holds several steps: the editor opens on a row of two and adds a third, its steps sorted by start
             WELVINIAProgram program = new WELVINIAProgramSettingModel().Setting.Programs[1];
-            EditProgramStepPopupViewModel step = AddVolumeStep(program, "08:00:00", "09:00:00", 1);
-            Assert.NotNull(step.SelectedBlock); // Add leaves the new step selected
+            AddVolumeStep(program, "17:00:00", "17:30:00", 1);
+            AddVolumeStep(program, "11:15:00", "11:45:30", 3);
+            EditProgramStepPopupViewModel step = AddVolumeStep(program, "06:30:00", "07:00:00", 1);
+            Assert.Equal(new[] { "06:30:00", "11:15:00", "17:00:00" }, step.Blocks.Select(b => b.Start.ToString()));
+
+            // the step just added stays selected in the step editor; its end time is changed (EditCommand)
+            Assert.NotNull(step.SelectedBlock);
             step.EditRegions[1].SelectedMinute = "30";
             step.EditCommand.Execute(null);
-            Assert.Equal("09:30:00", program.VolumeControlScheduleTimelines[0].Timelines.Single().End.ToString());
+            Assert.Equal("07:30:00", program.VolumeControlScheduleTimelines[0].Timelines.Single(b => b.Start.Hours == 6).End.ToString());
 
             // the audio row allows a one-shot step: an empty end time ("--") and a source of the shared list
             var grid = new TimelineGridPlayAudioSourceViewModel();

@@ -7,7 +7,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
     /// Hours may reach 24 and beyond (a timeline that starts at the day change time).
     /// </summary>
     [Serializable]
-    public class HourInDay
+    public class HourInDay : IComparable
     {
         public HourInDay()
         {
@@ -135,6 +135,15 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
         public override int GetHashCode()
         {
             return this.ToSeconds();
+        }
+
+        /// <summary>
+        /// Order by time of day (a null is earlier than any time).
+        /// </summary>
+        public int CompareTo(object obj)
+        {
+            HourInDay other = obj as HourInDay;
+            return other == null ? 1 : this.ToSeconds().CompareTo(other.ToSeconds());
         }
     }
 }
