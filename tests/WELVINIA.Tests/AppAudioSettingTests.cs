@@ -198,8 +198,13 @@ namespace WELVINIA.Tests
         [Fact]
         public void Job6_UploadThenDownloadTheSettingWithItsWavFiles_SDCapacityChecked()
         {
+            // message 8 is an odd-length wav: sent with its pad byte
+            AudioLibraryTests.WriteWav(Path.Combine(library, "odd.wav"), 8000, 1, 8, 1001.5 / 8000);
+            byte[] odd = File.ReadAllBytes(Path.Combine(library, "odd.wav"));
+            Assert.Equal(1, odd.Length % 2);
             WELVINIAAudioSettingModel model = NewModel(library);
-            model.audiosetting.SDMessages[6] = new DMRSDMessage(model.LibraryFiles.Single(), 7);
+            model.audiosetting.SDMessages[6] = new DMRSDMessage(model.LibraryFiles.Single(f => f.Name == "bell.wav"), 7);
+            model.audiosetting.SDMessages[7] = new DMRSDMessage(model.LibraryFiles.Single(f => f.Name == "odd.wav"), 8);
             Assert.Equal(Result.SUCCESS, model.UploadSetting());
 
             WELVINIAAudioSettingModel other = NewModel(Dir("empty"));
@@ -209,6 +214,7 @@ namespace WELVINIA.Tests
             Assert.Equal(Path.GetDirectoryName(path) + "\\" + "MSG007.wav", seventh.TargetSource.Path);
             Assert.Equal(File.ReadAllBytes(bell), File.ReadAllBytes(seventh.TargetSource.Path));
             Assert.Equal(ValidationWavAudioFile.StatusFile.Valid, seventh.IsFileValid);
+            Assert.Equal(odd, File.ReadAllBytes(other.audiosetting.SDMessages[7].TargetSource.Path));
             Assert.Null(other.audiosetting.SDMessages[5].TargetSource);
             Assert.True(File.Exists(path));
 

@@ -261,7 +261,7 @@ namespace WELVINIA.Tests
         }
 
         [Fact]
-        public void Holidays_RulesBuildTheDaysOfAYear_AndDayScheduleTakesHighestPriority()
+        public void Holidays_RulesBuildTheDaysOfAYear()
         {
             var y2015 = new HolidayBuilder().BuildHolidaysForYears(2015, 2015);
             string[] days2015 = y2015.Select(h => h.Date.ToString("MM/dd") + " " + h.Description).ToArray();
@@ -286,25 +286,6 @@ namespace WELVINIA.Tests
             var lastMonday = new FixedDayOfWeekSingleDayHolidayBuilder(2015, DayOfWeek.Monday, 5, 5, "last");
             lastMonday.BuildHoliday();
             Assert.Equal(new DateTime(2015, 5, 25), lastMonday.Schedule.Date);
-
-            // day schedule stack: yearly over holiday over weekly
-            var weekly = new WELVINIAProgram(1, "weekly");
-            var holidayProgram = new WELVINIAProgram(2, "holiday");
-            var yearlyProgram = new WELVINIAProgram(3, "yearly");
-            var date = new DateTime(2015, 5, 5);
-            WELVINIAScheduleModel day = new WeeklySchedule(date, weekly);
-            Assert.Equal(1, day.Program.ID);
-            day.UpdateSchedule(new YearlySchedule(date, yearlyProgram));
-            day.UpdateSchedule(new HolidaySchedule(date, holidayProgram, "こどもの日"));
-            Assert.IsType<YearlySchedule>(day.HighestPriority);
-            Assert.Equal(3, day.Program.ID);
-            Assert.Equal("こどもの日", day.GetHolidaySchedule().Description);
-            day.DeleteYearlySchedule();
-            Assert.IsType<HolidaySchedule>(day.HighestPriority);
-            Assert.Equal(2, day.Program.ID);
-            day.DeleteHolidaySchedule();
-            Assert.Same(day, day.HighestPriority);
-            Assert.Equal(1, day.Program.ID);
         }
 
         [Fact]

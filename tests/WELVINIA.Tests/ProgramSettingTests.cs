@@ -191,11 +191,13 @@ namespace WELVINIA.Tests
             // SetScheduleDuration, SetHolidaySchedules) and their view models hold WPF types: each does
             // Setting.Schedules[day].UpdateSchedule(...) for its days, done here directly
             var model = new WELVINIAProgramSettingModel();
-            WELVINIAProgram p1 = model.Setting.Programs[1], p2 = model.Setting.Programs[2];
+            WELVINIAProgram p1 = model.Setting.Programs[1], p2 = model.Setting.Programs[2], p3 = model.Setting.Programs[3];
             DateTime monday = new DateTime(2030, 6, 3), tuesday = monday.AddDays(1), newYear = new DateTime(2030, 1, 1);
             foreach (WELVINIAScheduleModel day in model.Setting.Schedules.Where(d => d.Date.DayOfWeek == DayOfWeek.Monday || d.Date.DayOfWeek == DayOfWeek.Tuesday))
                 day.UpdateSchedule(new WeeklySchedule(day.Date, p2));
+            // yearly over holiday over weekly
             model.Setting.Schedules[DayIndex(tuesday)].UpdateSchedule(new YearlySchedule(tuesday, p1));
+            model.Setting.Schedules[DayIndex(tuesday)].UpdateSchedule(new FixedDateSingleDayHolidaySchedule { Date = tuesday, Program = p3 });
             model.Setting.Schedules[DayIndex(monday)].UpdateSchedule(new FixedDateSingleDayHolidaySchedule { Date = monday, Program = p1 });
             Assert.Equal(new[] { p1.ID, p1.ID }, new[] { model.Setting.Schedules[DayIndex(tuesday)].Program.ID, model.Setting.Schedules[DayIndex(monday)].Program.ID });
 
@@ -208,6 +210,7 @@ namespace WELVINIA.Tests
             p1.Name = "Changed";
             model.ResetPrograms(new List<WELVINIAProgram> { p1 });
             model.ClearYearLySchedule();
+            Assert.Equal(p3.ID, model.Setting.Schedules[DayIndex(tuesday)].Program.ID);
             model.ClearHolidaySchedule();
             Assert.NotEqual("Changed", model.Setting.Programs[1].Name);
             Assert.Equal(new[] { p2.ID, p2.ID }, new[] { model.Setting.Schedules[DayIndex(tuesday)].Program.ID, model.Setting.Schedules[DayIndex(monday)].Program.ID });

@@ -108,7 +108,8 @@ namespace WELVINIA.Tests
             device.UserName = model.UserInfoSetting.UserID;
             device.Password = model.UserInfoSetting.Password;
 
-            // reopened with the new login: what the unit took
+            // reopened with the new login: what the unit took; the PC's unit address is the network screen's
+            // (NetworkSettingViewModel sets the device), and the stand-in keeps listening on its port
             WELVINIAUnitSettingModel reopened = new WELVINIAUnitSettingModel();
             Assert.Equal(Result.OK, reopened.DownloadSetting());
             Assert.Equal(new object[] { (byte)1, "127.0.0.1", (byte)2, "10.0.0.2", 40001, "ntp.example.jp:1123", "operator/newpass" },

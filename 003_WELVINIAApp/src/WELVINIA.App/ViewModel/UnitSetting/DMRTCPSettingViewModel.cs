@@ -90,8 +90,6 @@ namespace WELVINIA.App.ViewModel.UnitSetting
 
                         if (result == Result.Success)
                         {
-                            targetDevice.Port = Port;
-                            new Infrastructure.Configuration.WELVINIAConfiguration().DMRTCPPort = Port.ToString();
                             CustomMessageBox.ShowDialogInfo(Framework.Resources.Properties.Resources.MsgOperationSuccess);
                         }
 

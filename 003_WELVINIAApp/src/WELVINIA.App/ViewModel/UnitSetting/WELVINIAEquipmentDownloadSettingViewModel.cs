@@ -298,8 +298,6 @@ namespace WELVINIA.App.ViewModel.UnitSetting
                         result = Utilities.Authentication.Authenticate(session);
                         if (result == Result.OK)
                         {
-                            if (this.Downloadsetting.DHCPSetting == 0)
-                                new Infrastructure.Configuration.WELVINIAConfiguration().DMRIPAddr = targetDevice.IP = this.Downloadsetting.IPAddress.ToString();
                             CustomMessageBox.ShowDialogInfo(Resources.MsgOperationSuccess);
                         }
                         if (CloseUnitSettingScreen != null)
