@@ -192,10 +192,15 @@ namespace WELVINIA.Framework.AudioLibrary
             {
                 if (!string.IsNullOrEmpty(Path))
                 {
-                    mediaPlayer.Open(new Uri(Path));
+                    if (status != PlayStatus.Pause)
+                    {
+                        mediaPlayer.Open(new Uri(Path));
+                    }
+                    timer.Tick -= timer_Tick;
+                    timer.Tick += timer_Tick;
                     timer.Start();
                     mediaPlayer.Play();
-                    if (PlayStartTime.TotalMilliseconds > 0)
+                    if (status != PlayStatus.Pause && PlayStartTime.TotalMilliseconds > 0)
                     {
                         mediaPlayer.Position = PlayStartTime;
                     }
