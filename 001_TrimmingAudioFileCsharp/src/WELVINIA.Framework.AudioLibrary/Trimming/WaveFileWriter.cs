@@ -31,7 +31,7 @@ namespace WELVINIA.Framework.AudioLibrary.Trimming
             writer.Write(Encoding.ASCII.GetBytes("WAVE"));
             writer.Write(Encoding.ASCII.GetBytes("fmt "));
             writer.Write((uint)16);
-            writer.Write((ushort)(fmtChunk != null ? fmtChunk.AudioFormat : AudioFormat.PCM));
+            writer.Write((ushort)AudioFormat.PCM);
             writer.Write((ushort)fmt.Channels);
             writer.Write(fmt.SampleRate);
             writer.Write(fmt.ByteRate);
