@@ -92,7 +92,7 @@ namespace WELVINIA.Framework.AudioLibrary
             {
                 return;
             }
-            PlayFile(currentIndex, PlayStartTime, PlayEndTime, StatusType.None);
+            PlayFile(currentIndex, playStatus == PlayStatus.Pause ? currentTime : PlayStartTime, PlayEndTime, StatusType.None);
         }
 
         public void Pause()
