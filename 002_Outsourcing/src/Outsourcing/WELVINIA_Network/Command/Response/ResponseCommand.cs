@@ -53,7 +53,7 @@ namespace WELVINIA.Framework.Network.Command.Response
                     throw new ArgumentNullException();
                 }
             }
-            this.responseHeader.SizeOfData = this.Data.Length;
+            this.responseHeader.SizeOfData = this.Data != null ? this.Data.Length : 0;
         }
 
         /// <summary>
