@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
 using DeviceStandIn;
 using WELVINIA.Framework.Domain;
 using WELVINIA.Framework.Domain.AudioSetting;
@@ -8,6 +12,7 @@ using WELVINIA.Framework.Domain.Setting;
 using WELVINIA.Framework.Network.Command;
 using WELVINIA.Framework.Network.Command.Request;
 using WELVINIA.Framework.Network.Command.Request.Download;
+using WELVINIA.Framework.Network.Client;
 using WELVINIA.Framework.Network.Domain.Constant;
 using WELVINIA.Framework.Network.Domain.Exception;
 using WELVINIA.Framework.Network.Session;
@@ -133,6 +138,62 @@ namespace WELVINIA.Tests
 
             Assert.Contains(decoded, d => d.text == "WELVINIA_CHG_CHGSOUND_REQ" + Environment.NewLine + "再生音源データ ORG2\u008D再生制御 再生");
             Assert.Contains(decoded, d => d.command is TCPIPDownloadRequestCommand && d.text.EndsWith("ポート番号" + standIn.Port));
+        }
+
+        /// <summary>
+        /// Sends one request through DMRTCPClient to a unit that answers with the given action, and returns
+        /// what the client handed on, or the exception that ended the send.
+        /// </summary>
+        private static object SendTo(Action<NetworkStream> unit, string receivingFilePath = null)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var server = Task.Run(() =>
+            {
+                using (TcpClient peer = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = peer.GetStream();
+                    stream.Read(new byte[64], 0, 64);
+                    unit(stream);
+                }
+            });
+            var client = new DMRTCPClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, 1000);
+            object result = null;
+            client.ResponseHandler += bytes => result = bytes;
+            var send = Task.Run(() =>
+            {
+                client.Connect();
+                try { client.Send(new byte[64], null, receivingFilePath, null); }
+                catch (Exception e) { result = e; }
+            });
+            Assert.True(send.Wait(30000), "the send did not end");
+            client.Disconnect();
+            listener.Stop();
+            server.Wait(30000);
+            return result;
+        }
+
+        [Fact]
+        public void Client_HeaderInPiecesRead_UnitClosingBeforeTheDataTimesOut()
+        {
+            byte[] response = new byte[64 + 6];
+            response[0] = (byte)'A';
+            response[32] = 6;
+            response[69] = 9;
+            // the unit's header arrives in two pieces
+            Assert.Equal(response, SendTo(unit =>
+            {
+                unit.Write(response, 0, 10);
+                Thread.Sleep(300);
+                unit.Write(response, 10, response.Length - 10);
+            }));
+
+            // the unit closes the connection after 2 of the 6 bytes of data it announced, into memory or a file
+            Action<NetworkStream> closing = unit => unit.Write(response, 0, 66);
+            Assert.IsType<TimeoutException>(SendTo(closing));
+            string file = Path.Combine(Path.GetTempPath(), "NetworkTests-" + Guid.NewGuid().ToString("N"));
+            Assert.IsType<TimeoutException>(SendTo(closing, file));
+            File.Delete(file);
         }
     }
 }

@@ -432,6 +432,7 @@ namespace WELVINIA.Framework.Network.Client
                         {
                             return;
                         }
+                        throw;
                     }
                     else
                         throw ex;
@@ -474,6 +475,8 @@ namespace WELVINIA.Framework.Network.Client
                             }
 
                             errortime += 200;
+                            if (errortime >= this.NetworkTimeout)
+                                throw new TimeoutException();
                             continue;
                         }
                         else
@@ -492,6 +495,14 @@ namespace WELVINIA.Framework.Network.Client
 
                 if (datasize == 0)
                     throw new TimeoutException();
+
+                while (datasize < 64)
+                {
+                    int headerRead = stream.Read(bytesToRead, datasize, 64 - datasize);
+                    if (headerRead == 0)
+                        throw new TimeoutException();
+                    datasize += headerRead;
+                }
 
                 offset += datasize;
 
@@ -588,6 +599,9 @@ namespace WELVINIA.Framework.Network.Client
                                     throw ex;
                             }
 
+                            if (readSize == 0)
+                                throw new TimeoutException();
+
                             Thread.Sleep(10);
 
                             if (this.WorkingStatus == ClientWorkingStatus.ToBeStopped)
@@ -612,6 +626,9 @@ namespace WELVINIA.Framework.Network.Client
                             }
                             catch (Exception ex)
                             {
+                                if (!(ex is IOException || ex is TimeoutException) || this.WorkingStatus == ClientWorkingStatus.ToBeStopped || (ex is IOException && ex.InnerException is SocketException && ((SocketException)ex.InnerException).ErrorCode != 10060))
+                                    receivingFs.Close();
+
                                 if (ex is IOException && ex.InnerException != null && ex.InnerException is SocketException)
                                 {
                                     if (((System.Net.Sockets.SocketException)ex.InnerException).ErrorCode == 10054)
@@ -634,6 +651,12 @@ namespace WELVINIA.Framework.Network.Client
                                 }
                                 else
                                     throw ex;
+                            }
+
+                            if (readSize == 0)
+                            {
+                                receivingFs.Close();
+                                throw new TimeoutException();
                             }
 
                             Thread.Sleep(10);
