@@ -398,6 +398,7 @@ namespace WELVINIA.Framework.Network.Session
                     CurrentConfirmationCode = transaction.ResponseCommand.Header.ClientConfirmationCode;
                 }
 
+                if (AudioSetting != null && AudioSourceInfoListSetting != null)
                 foreach (DMRSDMessage audio in AudioSetting.SDMessages)
                 {
                     if (CancelSession)
