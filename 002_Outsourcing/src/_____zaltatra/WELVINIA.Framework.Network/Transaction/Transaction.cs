@@ -121,6 +121,8 @@ namespace WELVINIA.Framework.Network.Transaction
         public void Execute(Int16 clientConfirmationCode)
         {
             this.Client.ResponseHandler += new ResponseHandler(Client_ResponseHandler);
+            try
+            {
             IsComplete = false;
 
             if (RequestCommand != null)
@@ -154,7 +156,11 @@ namespace WELVINIA.Framework.Network.Transaction
                 Thread.Sleep(200);
             }
 
-            this.Client.ResponseHandler -= new ResponseHandler(Client_ResponseHandler);
+            }
+            finally
+            {
+                this.Client.ResponseHandler -= new ResponseHandler(Client_ResponseHandler);
+            }
         }
 
         /// <summary>
