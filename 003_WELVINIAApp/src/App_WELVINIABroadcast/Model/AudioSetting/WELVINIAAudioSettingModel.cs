@@ -148,7 +148,12 @@ namespace WELVINIA.App.Model.AudioSetting
             else
             {
                 byte[] buf = File.ReadAllBytes(fullPath);
-                audiosetting = new WELVINIA.Framework.Domain.Setting.WELVINIAAudioSetting(buf);
+                WELVINIAAudioSetting loadedSetting = new WELVINIA.Framework.Domain.Setting.WELVINIAAudioSetting(buf);
+                if (loadedSetting.Validate("").Code != ErrorCode.none)
+                {
+                    return false;
+                }
+                audiosetting = loadedSetting;
                 if (audiosetting.Validate("").Code == ErrorCode.none)
                 {
                     for (int i = 0; i < audiosetting.SDMessages.Count; i++)
@@ -461,6 +466,7 @@ namespace WELVINIA.App.Model.AudioSetting
             string audiosettingFileName = "";
             string pathFolderSaving = "";
             string pathFolderTemp = "";
+            bool workingFolderDeleted = false;
             try
             {
                 audiosettingFileName = Path.GetFileName(fullPath);
@@ -535,6 +541,7 @@ namespace WELVINIA.App.Model.AudioSetting
                     if (!FileHandler.IsDirectoryInUse(pathFolderSaving))
                     {
                         di2.Delete(true);
+                        workingFolderDeleted = true;
                     }
                     else
                     {
@@ -561,8 +568,11 @@ namespace WELVINIA.App.Model.AudioSetting
             }
             catch
             {
-                DirectoryInfo tempdirectoryOnError = new DirectoryInfo(pathFolderTemp);
-                tempdirectoryOnError.Delete(true);
+                if (!workingFolderDeleted)
+                {
+                    DirectoryInfo tempdirectoryOnError = new DirectoryInfo(pathFolderTemp);
+                    tempdirectoryOnError.Delete(true);
+                }
                 throw;
             }
         }
