@@ -153,15 +153,14 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Program
                 {
                     if (father != null)
                     {
-                        programs = father.ProgramSetting.Setting.Programs;
+                        programs = new ObservableCollection<WELVINIAProgram>(father.ProgramSetting.Setting.Programs.Where(p => Convert.ToInt32(p.ID) > 0).ToList());
                     }
                 }
-                programs = new ObservableCollection<WELVINIAProgram>(programs.Where(p => Convert.ToInt32(p.ID) > 0).ToList());
                 return programs;
             }
             set
             {
-                SetProperty(ref programs, value, "Programs");
+                SetProperty(ref programs, value == null ? null : new ObservableCollection<WELVINIAProgram>(value.Where(p => Convert.ToInt32(p.ID) > 0).ToList()), "Programs");
             }
         }
 
