@@ -246,7 +246,7 @@ namespace WELVINIA.App.Model
 
                     if (audioSourceExtend != null && audioSourceExtend.AudioSource != null)
                         audioSourceExtend.IsHasAudioSource = listAudioSetting.SDMessages.Count == 0 ? false : listAudioSetting.SDMessages
-                            .FirstOrDefault(p => p.IDInNo == audioSourceExtend.AudioSource.Id).Duration > 0;
+                            .FirstOrDefault(p => p.IDInNo == audioSourceExtend.AudioSource.Id)?.Duration > 0;
                 }
                 else
                 {
