@@ -367,8 +367,10 @@ namespace WELVINIA.App.ViewModel
         {
             try
             {
-                OnLoad(isLoaded => { }, UpdateType.StatusOnly);
-                CustomMessageBox.ShowDialogInfo(Resources.MsgOperationSuccess);
+                bool loaded = true;
+                OnLoad(isLoaded => { loaded = isLoaded; }, UpdateType.StatusOnly);
+                if (loaded)
+                    CustomMessageBox.ShowDialogInfo(Resources.MsgOperationSuccess);
             }
             catch (Exception)
             {
