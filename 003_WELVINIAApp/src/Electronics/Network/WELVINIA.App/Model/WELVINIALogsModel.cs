@@ -311,7 +311,7 @@ namespace WELVINIA.App.Model
             LogCode theFLogCode = theLogCode != null ? theLogCode.Childs.FirstOrDefault(p => p.Key.Contains(logdata.LogDataFNo.ToString()) || p.Key.Contains("～")) : null;
             if (theFLogCode != null)
             {
-                (theFLogCode as FLogCode).Index = int.Parse(logdata.LogDataFNo.ToString().Trim());
+                (theFLogCode as FLogCode).Index = theFLogCode.Key.Contains("～") ? int.Parse(logdata.LogDataFNo.ToString().Trim()) : 0;
             }
             LogCode theAdditionalCode = theFLogCode != null ? theFLogCode.Childs.FirstOrDefault(p => p.Key.Contains(logdata.AdditionalInfor)) : null;
             if (theFLogCode != null //theFLogCode group with jingle number
