@@ -135,6 +135,11 @@ namespace WELVINIA.Infrastructure.Utilities
             		System.Windows.Application.Current.Dispatcher.Invoke(
             			delegate () { CustomMessageBox.ShowDialogError(Resources.ErrorCodeRefusedConnection); });
             	}
+            	else
+            	{
+            		System.Windows.Application.Current.Dispatcher.Invoke(
+            			delegate () { CustomMessageBox.ShowDialogError(Resources.OperationUnSuccess); });
+            	}
             }
             else if(ex is NotEnoughSDMemoryException)
             {
