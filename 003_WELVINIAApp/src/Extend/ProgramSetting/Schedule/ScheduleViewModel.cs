@@ -634,10 +634,8 @@ namespace WELVINIA.App.ViewModel
                         if (holiday is DateRangeHolidaySchedule)
                         {
                             DateRangeHolidaySchedule _tmp = (DateRangeHolidaySchedule)holiday;
-                            if (_tmp.StartDate.Month <= item.month.Month &&
-                                _tmp.StartDate.Year == item.month.Year &&
-                               _tmp.EndDate.Month >= item.month.Month &&
-                                _tmp.EndDate.Year == item.month.Year)
+                            if ((_tmp.StartDate.Year * 12 + _tmp.StartDate.Month) <= (item.month.Year * 12 + item.month.Month) &&
+                               (_tmp.EndDate.Year * 12 + _tmp.EndDate.Month) >= (item.month.Year * 12 + item.month.Month))
                             {
                                 inmonthholiday.Add(holiday);
                             }
@@ -656,7 +654,7 @@ namespace WELVINIA.App.ViewModel
                             {
                                 for (DateTime i = ((DateRangeHolidaySchedule)h).StartDate; i <= ((DateRangeHolidaySchedule)h).EndDate; i = i.AddDays(1))
                                 {
-                                    if (i.Month == item.month.Month)
+                                    if (i.Month == item.month.Month && i.Year == item.month.Year)
                                         rethol.Add(i);
                                 }
                             }
