@@ -430,7 +430,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                             return;
                         }
                     }
-                    if (File.Exists(executableFile))
+                    if (File.Exists(executableFile) && !string.Equals(audioFile.Name, name, StringComparison.OrdinalIgnoreCase))
                     {
                         WELVINIAMessageBoxResult rt = CustomMessageBox.ShowDialog(Resources.ConfirmAudioAlreadyRegsitered, Resources.TitleMsgWarning, WELVINIAMessageBoxButton.YesNo, MessageBoxImage.Warning);
                         if (rt == WELVINIAMessageBoxResult.Yes)
@@ -806,6 +806,9 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                             }
                             List<WELVINIAAudioFile> removeList = LibraryFolder.Files.Where(p => p.Name == name).ToList();
                             removeList.ForEach(p => LibraryFolder.Files.Remove(p));
+                            father.AudioSetting.LibraryFiles.Where(p => p.Name == name).ToList().ForEach(p => father.AudioSetting.LibraryFiles.Remove(p));
+                            father.AudioSetting.LibraryFolder.Children.Where(p => p.Name == name).ToList().ForEach(p => father.AudioSetting.LibraryFolder.Children.Remove(p));
+                            ((LibraryRegistrationWorkspaceViewModel)father.Workspaces[0]).LibraryFolder.Files.Where(p => p.Name == name).ToList().ForEach(p => ((LibraryRegistrationWorkspaceViewModel)father.Workspaces[0]).LibraryFolder.Files.Remove(p));
                         }
                     );
                 }
@@ -901,6 +904,13 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                             catch (Exception e)
                             {
                                 returnException = e;
+                                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                                    {
+                                        if (showprogress != null)
+                                        {
+                                            showprogress.Close();
+                                        }
+                                    }));
                             }
 
 
