@@ -370,7 +370,10 @@ namespace WELVINIA.App.ViewModel.AudioSetting
 
                 checkLoad = false;
             }
-            this.Play();
+            if (checkLoad)
+            {
+                this.Play();
+            }
             return checkLoad;
         }
 
@@ -392,6 +395,11 @@ namespace WELVINIA.App.ViewModel.AudioSetting
         /// <param name="index">The index.</param>
         void mediaPlayer_AudioFileError(int index, StatusType statusType)
         {
+            if (this.PlayListTree == null)
+            {
+                this.Stop();
+                return;
+            }
             PlayListTree[index].Forceground = "#FF0000";
             if (index >= this.PlayListTree.Count - 1) // Reach the last item
             {
@@ -416,7 +424,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
             this.IsEnableButtonNext = this.mediaPlayer.PositionFile == Position.Last ? false : true;
             this.IsEnableButtonPrevious = this.mediaPlayer.PositionFile == Position.First ? false : true;
 
-            if (index < this.PlayListTree.Count)
+            if (index >= 0 && index < this.PlayListTree.Count)
             {
                 this.index = index;
                 PlayListTree[index].IsSelected = true;
