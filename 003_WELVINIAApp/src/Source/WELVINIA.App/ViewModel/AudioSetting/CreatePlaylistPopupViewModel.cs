@@ -412,9 +412,10 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                     IList items = dropInfo.Data as IList;
                     if (items != null)
                     {
+                        int insertIndex = dropInfo.InsertIndex;
                         foreach (WELVINIAAudioFile item in items)
                         {
-                            this.Files[dropInfo.InsertIndex] = item;
+                            this.SDMessages[insertIndex++] = (DMRSDMessage)item;
                         }
                     }
                 }
