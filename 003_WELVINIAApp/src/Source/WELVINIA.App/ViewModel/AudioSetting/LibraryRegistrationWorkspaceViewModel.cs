@@ -531,7 +531,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                         }
                     }
 
-                    if (File.Exists(newName))
+                    if (File.Exists(newName) && !string.Equals(Path.GetFileName(audioFile.Path), name, StringComparison.OrdinalIgnoreCase))
                     {
                         if (CustomMessageBox.ShowDialog(Framework.Resources.Properties.Resources.ConfirmAudioAlreadyRegsitered, Framework.Resources.Properties.Resources.TitleMsgWarning,
                             WELVINIAMessageBoxButton.YesNo, MessageBoxImage.Warning) != WELVINIAMessageBoxResult.Yes)
