@@ -229,7 +229,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
 			}
 			if (lists.Count == 1)
 			{
-				var result = CustomMessageBox.ShowDialog(string.Format(Resources.ConfirmClearPlaylist, ((WELVINIAPlayList)Playlist.SelectedFile).ID),
+				var result = CustomMessageBox.ShowDialog(string.Format(Resources.ConfirmClearPlaylist, ((WELVINIAPlayList)lists[0]).ID),
 										 WELVINIA.Framework.Resources.Properties.Resources.TitleMsgWarning, WELVINIAMessageBoxButton.YesNo,
 										 MessageBoxImage.Warning);
 				if (result == WELVINIAMessageBoxResult.Yes)
