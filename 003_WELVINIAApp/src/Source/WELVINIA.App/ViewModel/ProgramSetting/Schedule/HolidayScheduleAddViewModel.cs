@@ -522,8 +522,8 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
                     builderSingleDay.BuildHoliday();
                     holidaySchedule = builderSingleDay.Schedule;
                     holidaySchedule.Description = this.Description;
-                    holidaySchedule.EffectingYear = this.selectedEffectYear;
-                    holidaySchedule.HolidayScheduleType = this.selectedHolidayType;
+                    holidaySchedule.EffectingYear = this.SelectedEffectYear;
+                    holidaySchedule.HolidayScheduleType = this.SelectedHolidayType;
                     holidaySchedule.ProgramID = 255;
 
                     //update front
@@ -607,7 +607,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
             {
 
                 var tmpcost = allHolidaySchedules.Where(p => p.Date.Year == i);// to check all
-                if (tmpcost.Count() >= 40)
+                if (tmpcost.Count() >= 40 && (IsCheckedRepeated || i == Year))
                     AllHolidaysyearvalid = AllHolidaysyearvalid + i.ToString() + Resources.LabelYear + Environment.NewLine;
             }
             if (AllHolidaysyearvalid != "")
@@ -721,7 +721,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
                             {
                                 HolidayScheduleSettingItemViewModel tmpold = editingHolidaySchedule != null ? new HolidayScheduleSettingItemViewModel(editingHolidaySchedule, year_, holidaySchedulePopupVM.ScheduleVM.ListPrograms) : new HolidayScheduleSettingItemViewModel(holidaySchedulePopupVM.ScheduleVM.ListPrograms);
                                 HolidayScheduleSettingItemViewModel tmptmp_ = new HolidayScheduleSettingItemViewModel(tmp_, year_, holidaySchedulePopupVM.ScheduleVM.ListPrograms);
-                                var x = allHolidaySchedules.Where(p => (p.ID != tmpold.ID) && (((p.StartDate >= tmptmp_.StartDate) && (p.EndDate <= tmptmp_.EndDate)) ||
+                                var x = allHolidaySchedules.Where(p => (p.ID != tmpold.ID) && (((p.StartDate <= tmptmp_.EndDate) && (p.EndDate >= tmptmp_.StartDate)) ||
                                                                                         ((p.StartDate == tmptmp_.StartDate) && (p.EndDate == tmptmp_.EndDate)) ||
                                                                                         ((p.StartDate < tmptmp_.StartDate) && (p.EndDate >= tmptmp_.EndDate)) ||
                                                                                         ((p.StartDate <= tmptmp_.StartDate) && (p.EndDate > tmptmp_.EndDate)))
@@ -762,7 +762,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
                     HolidayScheduleSettingItemViewModel tmptmp_ = new HolidayScheduleSettingItemViewModel(tmp_, Year, holidaySchedulePopupVM.ScheduleVM.ListPrograms);
 
 
-                    var x = holidaySchedulePopupVM.HolidayScheduleSettings.Where(p =>(p.ID != tmpold.ID) && ( ((p.StartDate >= tmptmp_.StartDate) && (p.EndDate <= tmptmp_.EndDate)) ||
+                    var x = holidaySchedulePopupVM.HolidayScheduleSettings.Where(p =>(p.ID != tmpold.ID) && ( ((p.StartDate <= tmptmp_.EndDate) && (p.EndDate >= tmptmp_.StartDate)) ||
                                                                         ((p.StartDate == tmptmp_.StartDate) && (p.EndDate == tmptmp_.EndDate)) ||
                                                                         ((p.StartDate < tmptmp_.StartDate) && (p.EndDate >= tmptmp_.EndDate)) ||
                                                                         ((p.StartDate <= tmptmp_.StartDate) && (p.EndDate > tmptmp_.EndDate)))
