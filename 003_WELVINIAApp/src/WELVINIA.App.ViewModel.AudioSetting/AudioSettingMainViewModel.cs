@@ -453,6 +453,12 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                     return;
                 }
 
+                if (IsChanged && CustomMessageBox.ShowDialog(Resources.ConfirmDownload, Resources.TitleMsgWarning
+                    , WELVINIAMessageBoxButton.YesNo, MessageBoxImage.Warning) != WELVINIAMessageBoxResult.Yes)
+                {
+                    return;
+                }
+
                 if (Authentication.CheckUserNameToAuThen())
                 {
                     this.AudioSetting.DownloadRemoteSetting();
