@@ -83,13 +83,11 @@ namespace WELVINIA.App.Model.ProgramSetting
             {
                 if (item is DateRangeHolidaySchedule)
                 {
-                    if (((DateRangeHolidaySchedule)item).StartDate.Month <= month.Month)
-                        if ((((DateRangeHolidaySchedule)item).StartDate).Year == month.Year)
-                            if (((DateRangeHolidaySchedule)item).EndDate.Month >= month.Month)
-                                if (((DateRangeHolidaySchedule)item).EndDate.Year == month.Year)
+                    if (((DateRangeHolidaySchedule)item).StartDate.Year * 12 + ((DateRangeHolidaySchedule)item).StartDate.Month <= month.Year * 12 + month.Month)
+                            if (((DateRangeHolidaySchedule)item).EndDate.Year * 12 + ((DateRangeHolidaySchedule)item).EndDate.Month >= month.Year * 12 + month.Month)
                                     for (DateTime itemdate = ((DateRangeHolidaySchedule)item).StartDate; itemdate <= ((DateRangeHolidaySchedule)item).EndDate; itemdate = itemdate.AddDays(1))
                                     {
-                                        if (itemdate.Month == month.Month)
+                                        if (itemdate.Month == month.Month && itemdate.Year == month.Year)
                                             result.Add(itemdate);
                                     }
                 }
@@ -320,7 +318,7 @@ namespace WELVINIA.App.Model.ProgramSetting
                     var todayProgram = new WELVINIATodayProgramSetting();
                     var schedule = setting.Schedules.Where(p => p.Date == tday).FirstOrDefault();
                     if (schedule != null && schedule.Program != null) todayProgram.Program = schedule.Program;
-                    if (schedule.Program != null)
+                    if (schedule != null && schedule.Program != null)
                         session.AddTransaction(CommandPairs.WELVINIA_FILE_PRGTODAYDATA, CommandAction.FILE_PUT_DATA, todayProgram);
                     var result = Authentication.Authenticate(session);
                     return result;
@@ -353,6 +351,10 @@ namespace WELVINIA.App.Model.ProgramSetting
                         }
                     }
                     File.WriteAllBytes(fullPath, data);
+                }
+                else
+                {
+                    return false;
                 }
 
                 return true;
