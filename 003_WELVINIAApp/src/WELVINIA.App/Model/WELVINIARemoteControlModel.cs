@@ -90,11 +90,11 @@ namespace WELVINIA.App.Model
                     {
                         if(this.ProgramExecutionStatusSetting.AudioSourceKind == AudioKindEnum.PRG)
                         {
-                            audioSource.Name = this.AudioSettings.PlayLists.FirstOrDefault(p => p.IDInNo == Convert.ToInt16(this.ProgramExecutionStatusSetting.AudioSourceID)).Name;
+                            audioSource.Name = this.AudioSettings.PlayLists.FirstOrDefault(p => p.IDInNo == Convert.ToInt16(this.ProgramExecutionStatusSetting.AudioSourceID))?.Name ?? "";
                         }
                         else if(this.ProgramExecutionStatusSetting.AudioSourceKind == AudioKindEnum.SDM)
                         {
-                            audioSource.Name = this.AudioSettings.SDMessages.FirstOrDefault(p => p.IDInNo == Convert.ToInt16(this.ProgramExecutionStatusSetting.AudioSourceID)).Name;
+                            audioSource.Name = this.AudioSettings.SDMessages.FirstOrDefault(p => p.IDInNo == Convert.ToInt16(this.ProgramExecutionStatusSetting.AudioSourceID))?.Name ?? "";
                         }
                     }
                 }
