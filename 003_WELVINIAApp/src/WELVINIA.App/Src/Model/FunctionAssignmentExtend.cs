@@ -65,15 +65,15 @@ namespace WELVINIA.App.Model
                             {
                                 if (item is MessageAudioSource)
                                 {
-                                    target.IsHasTargetSource = ListAudioSetting.SDMessages.FirstOrDefault(p => p.IDInNo == ((MessageAudioSource)item).Id).Duration > 0;
+                                    target.IsHasTargetSource = ListAudioSetting.SDMessages.FirstOrDefault(p => p.IDInNo == ((MessageAudioSource)item).Id)?.Duration > 0;
                                 }
                                 else if (item is ListAudioSource)
                                 {
-                                    target.IsHasTargetSource = ListAudioSetting.PlayLists.FirstOrDefault(p => p.IDInNo == ((ListAudioSource)item).Id).Duration > 0;
+                                    target.IsHasTargetSource = ListAudioSetting.PlayLists.FirstOrDefault(p => p.IDInNo == ((ListAudioSource)item).Id)?.Duration > 0;
                                 }
                                 else if (item is SimpleSDAudioSource)
                                 {
-                                    target.IsHasTargetSource = ListAudioSetting.SDMessages.FirstOrDefault(p => p.IDInNo == ((SimpleSDAudioSource)item).Id).Duration > 0;
+                                    target.IsHasTargetSource = ListAudioSetting.SDMessages.FirstOrDefault(p => p.IDInNo == ((SimpleSDAudioSource)item).Id)?.Duration > 0;
                                 }
                             }
                             if (ProgramSetting != null)
@@ -344,15 +344,15 @@ namespace WELVINIA.App.Model
                         if (this.ListAudioSetting != null){
                             if (item.TargetSource is MessageAudioSource)
                             {
-                                item.IsHasTargetSource = ListAudioSetting.SDMessages.FirstOrDefault(p => p.IDInNo == ((MessageAudioSource)item.TargetSource).Id).Duration > 0;
+                                item.IsHasTargetSource = ListAudioSetting.SDMessages.FirstOrDefault(p => p.IDInNo == ((MessageAudioSource)item.TargetSource).Id)?.Duration > 0;
                             }
                             else if (item.TargetSource is ListAudioSource)
                             {
-                                item.IsHasTargetSource = ListAudioSetting.PlayLists.FirstOrDefault(p => p.IDInNo == ((ListAudioSource)item.TargetSource).Id).Duration > 0;
+                                item.IsHasTargetSource = ListAudioSetting.PlayLists.FirstOrDefault(p => p.IDInNo == ((ListAudioSource)item.TargetSource).Id)?.Duration > 0;
                             }
                             else if (item.TargetSource is SimpleSDAudioSource)
                             {
-                                item.IsHasTargetSource = ListAudioSetting.SDMessages.FirstOrDefault(p => p.IDInNo == ((SimpleSDAudioSource)item.TargetSource).Id).Duration > 0;
+                                item.IsHasTargetSource = ListAudioSetting.SDMessages.FirstOrDefault(p => p.IDInNo == ((SimpleSDAudioSource)item.TargetSource).Id)?.Duration > 0;
                             }
                         }
                     }
@@ -400,7 +400,7 @@ namespace WELVINIA.App.Model
                     FunctionAssignment.TargetDuration = this.ListAudioSetting.SDMessages.FirstOrDefault(p => p.IDInNo == ((SimpleSDAudioSource)(FunctionAssignment.Target)).Id) == null ? "" : DurationToString.Convert((int)this.ListAudioSetting.SDMessages.FirstOrDefault(p => p.IDInNo == ((SimpleSDAudioSource)(FunctionAssignment.Target)).Id).Duration);
                     if (Target != null && Target.TargetSource is SimpleSDAudioSource && Target.TargetSource != null)
                     {
-                        Target.IsHasTargetSource = this.listAudioSetting.SDMessages.Count == 0 ? false : this.ListAudioSetting.SDMessages.FirstOrDefault(p => p.IDInNo == ((SimpleSDAudioSource)(Target.TargetSource)).Id).Duration > 0;
+                        Target.IsHasTargetSource = this.listAudioSetting.SDMessages.Count == 0 ? false : this.ListAudioSetting.SDMessages.FirstOrDefault(p => p.IDInNo == ((SimpleSDAudioSource)(Target.TargetSource)).Id)?.Duration > 0;
                     }
                 }
                 else if (SelectItemSource != null && ((KeyValuePair<Type, string>)(SelectItemSource)).Key != typeof(WELVINIAProgram))
