@@ -246,6 +246,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                 try
                 {
                     Exception returnException = null;
+                    isCanThread = false;
                     showWait = new ShowProgress();
 
                     showWait.Title = Resources.TitleProgressTrimming;
