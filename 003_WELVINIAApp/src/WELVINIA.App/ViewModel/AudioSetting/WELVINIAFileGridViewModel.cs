@@ -97,9 +97,9 @@ namespace WELVINIA.App.ViewModel.AudioSetting
         {
             get
             {
-                files = new SortableObservableCollection<WELVINIAAudioFile>();
                 if (Folder != null)
                 {
+                    files = new SortableObservableCollection<WELVINIAAudioFile>();
                     foreach (WELVINIAFolderItem item in Folder.Children)
                     {
                         if (item is WELVINIAAudioFile && System.IO.File.Exists(item.Path))
@@ -111,6 +111,8 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                     files.Sort(p => p.Name);
                     return files;
                 }
+                if (files == null)
+                    files = new SortableObservableCollection<WELVINIAAudioFile>();
                 files.Sort(p => p.Name);
                 return files;
             }
@@ -266,8 +268,8 @@ namespace WELVINIA.App.ViewModel.AudioSetting
             get
             {
                 this.listAudioFiles = new ObservableCollection<WELVINIAAudioFile>();
-                this.listAudioFiles.Add(Files[0]);
-                this.listAudioFiles.Add(Files[1]);
+                foreach (WELVINIAAudioFile audioFile in Files.Take(2))
+                    this.listAudioFiles.Add(audioFile);
                 return this.listAudioFiles;
             }
         }
