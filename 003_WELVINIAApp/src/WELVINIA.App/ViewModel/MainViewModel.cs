@@ -205,6 +205,7 @@ namespace WELVINIA.App.ViewModel
             catch (System.Exception)
             {
                 CustomMessageBox.ShowDialogError(Resources.OperationUnSuccess);
+                Visible = Visibility.Visible;
                 if (null != Maincontrol)
                 {
                     Maincontrol.Close();
@@ -241,6 +242,7 @@ namespace WELVINIA.App.ViewModel
             catch (System.Exception)
             {
                 CustomMessageBox.ShowDialogError(Resources.OperationUnSuccess);
+                Visible = Visibility.Visible;
             }
 
 
