@@ -272,21 +272,21 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
 			this.enable = bol;
 			this.startDate = startdate;
 			this.endDate = enddate;
+			this.OriginPrograms = listprograms;
 			this.SelectedProgram = program;
 			this.Description = description;
 			this.selectedTypeOfDay = typeofday;
 			this.selectedEffectYear = effect;
 			this.selectedType = holidaytype;
-			this.OriginPrograms = listprograms;
 		}
 
 		public HolidayScheduleSettingItemViewModel(HolidayScheduleSettingItemViewModel src, int year, ObservableCollection<WELVINIAProgram> listprograms)
 		{
-			this.Date = new DateTime(year, src.Date.Month, src.Date.Day);
+			this.Date = new DateTime(year, src.Date.Month, Math.Min(src.Date.Day, DateTime.DaysInMonth(year, src.Date.Month)));
 			this.Type = src.Type;
 			this.enable = src.enable;
-			this.startDate = new DateTime(year, src.startDate.Month, src.startDate.Day);
-			this.endDate = new DateTime(year, src.endDate.Month, src.endDate.Day);
+			this.startDate = new DateTime(year, src.startDate.Month, Math.Min(src.startDate.Day, DateTime.DaysInMonth(year, src.startDate.Month)));
+			this.endDate = new DateTime(year, src.endDate.Month, Math.Min(src.endDate.Day, DateTime.DaysInMonth(year, src.endDate.Month)));
 			this.selectedProgram = src.selectedProgram;
 			this.Description = src.Description;
 			this.selectedType = src.selectedType;
