@@ -473,7 +473,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
             }
          }
          HolidayScheduleSettings = new SortableObservableCollection<HolidayScheduleSettingItemViewModel>(
-                        Allholidayschedules.Where(p => p.Date.Year == Year).ToList());
+                        Allholidayschedules.Where(p => p.Date.Year == Year || p.StartDate.Year == Year).ToList());
          selectedHolidaySchedule = holidayschedule;
          OnPropertyChanged(() => HolidayScheduleSettings);
       }
@@ -547,7 +547,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
                }
             }
 
-            HolidayScheduleSettings = new SortableObservableCollection<HolidayScheduleSettingItemViewModel>(Allholidayschedules.Where(p => p.Date.Year == Year).ToList());
+            HolidayScheduleSettings = new SortableObservableCollection<HolidayScheduleSettingItemViewModel>(Allholidayschedules.Where(p => p.Date.Year == Year || p.StartDate.Year == Year).ToList());
          }
       }
 
