@@ -48,6 +48,7 @@ namespace WELVINIA.App.ViewModel.UnitSetting
                 macAddress = "";
             }
             this.DHCPSetting = this.Downloadsetting.DHCPSetting;
+            this.name = this.Downloadsetting.Name;
         }
         #endregion
         private Device targetDevice = DeviceFactory.CreateDevice();
