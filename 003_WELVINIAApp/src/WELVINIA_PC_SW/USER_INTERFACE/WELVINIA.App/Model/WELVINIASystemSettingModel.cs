@@ -208,6 +208,9 @@ namespace WELVINIA.App.Model
                 {
                     WELVINIASystemSetting = (WELVINIASystemSetting)welviniaSession.Transactions[0].OutputSetting;
                     ReLoadLoadData();
+                    OnPropertyChanged("ExternalControlInputExtends");
+                    OnPropertyChanged("FunctionAssignmentExtends");
+                    OnPropertyChanged("ExternalControlOutputNames");
                     if (!string.IsNullOrEmpty(Path))
                     {
                         Save(Path);
