@@ -61,7 +61,7 @@ namespace WELVINIA.App.Model.ProgramSetting
         public WeeklySettingItem(int index)
         {
             this.Index = index;
-            this.SelectedProgram = ListPrograms[0];
+            this.SelectedProgram = ListPrograms != null ? ListPrograms.FirstOrDefault() : null;
             this.Day = day[index];
             this.DayFull = dayFull[index];
         }
