@@ -154,6 +154,13 @@ namespace WELVINIA.Controls.ZendeBex.Controls
                 foreach (var item in e.OldItems)
                 {
                     ((BindableBase)item).PropertyChanged -= EntityViewModelPropertyChanged;
+                    var model = item as TimeBlockModel;
+                    if (model != null && model.Childs != null)
+                    {
+                        foreach (var child in model.Childs)
+                            this.RemoveBlock(child);
+                    }
+                    this.RemoveBlock(model);
                 }
             }
             else
@@ -165,6 +172,16 @@ namespace WELVINIA.Controls.ZendeBex.Controls
                         ((BindableBase)item).PropertyChanged += EntityViewModelPropertyChanged;
                     }
                 }
+            }
+        }
+
+        private void RemoveBlock(TimeBlockModel model)
+        {
+            DefaultTimelineBlockControl block;
+            if (model != null && this.blocks.TryGetValue(model, out block))
+            {
+                this.Children.Remove(block.WpfObject);
+                this.blocks.Remove(model);
             }
         }
 
