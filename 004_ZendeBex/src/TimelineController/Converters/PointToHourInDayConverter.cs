@@ -15,7 +15,7 @@ namespace WELVINIA.Controls.ZendeBex.Converter
             List<object> convertedObjects = new List<object>();
             Controls.TimelineRow currentRow = (Controls.TimelineRow)(values[0]);
             ScrollViewer rowViewer = (ScrollViewer)(values[2]);
-            if (rowViewer != null)
+            if (rowViewer != null && currentRow != null)
             {
                 Point mousePosition = (Point)values[1];
                 int clickedSeconds = (int)((rowViewer.HorizontalOffset + mousePosition.X) * Framework.Domain.ProgramSetting.Program.HourInDay.Max.ToSeconds() / currentRow.Width);
