@@ -102,11 +102,22 @@ namespace WELVINIA.Controls.ZendeBex.Controls
         {
             if (Global.IsMouseLeftDown)
             {
+                if (realDisplay.IsEnabled)
+                {
+                    Window window = Window.GetWindow(realDisplay);
+                    if (window != null) window.PreviewMouseUp += window_PreviewMouseUp;
+                }
                 ((Rectangle)sender).IsEnabled = false;
                 return;
             }
             realDisplay.Opacity = 0.8;
             
+        }
+
+        private void window_PreviewMouseUp(object sender, MouseButtonEventArgs e)
+        {
+            ((Window)sender).PreviewMouseUp -= window_PreviewMouseUp;
+            realDisplay.IsEnabled = true;
         }
 
         void realDisplay_MouseEnter(object sender, MouseEventArgs e)
