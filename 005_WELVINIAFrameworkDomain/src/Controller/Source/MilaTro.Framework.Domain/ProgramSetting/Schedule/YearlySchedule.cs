@@ -35,6 +35,9 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Schedule
                     {
                         if (schedule is HolidaySchedule)
                         {
+                            schedule.LowerPriority = LowerPriority.LowerPriority;
+                            if (schedule.LowerPriority != null)
+                                schedule.LowerPriority.HigherPriority = schedule;
                             LowerPriority = schedule;
                             schedule.HigherPriority = this;
                         }
