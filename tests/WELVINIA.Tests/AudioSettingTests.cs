@@ -122,6 +122,7 @@ namespace WELVINIA.Tests
             byte[] badSum = (byte[])packed.Clone();
             badSum[100] ^= 0x5a;
             Assert.Throws<InvalidDataException>(() => new WELVINIAAudioSetting(badSum));
+            Assert.Throws<InvalidDataException>(() => back.UnPack(badSum, badSum.Length));
 
             Assert.Throws<InvalidChecksumException>(() => new WELVINIAAudioSetting(new byte[5000]));
         }

@@ -177,6 +177,10 @@ namespace WELVINIA.Framework.Domain.Setting
                             }
                         }
                     }
+                    else
+                    {
+                        throw new Exception.InvalidDataException("");
+                    }
                 }
 
                 catch (System.Exception)
@@ -420,8 +424,8 @@ namespace WELVINIA.Framework.Domain.Setting
 
                         sdmText = string.Format("{0},{1},{2},{3},{4}",
                         i + 1,
-                        playlist.Items[i].SDMessage.ID,
-                        playlist.Items[i].SDMessage.Name,
+                        playlist.Items[i].SDMessage != null ? playlist.Items[i].SDMessage.ID : "",
+                        playlist.Items[i].SDMessage != null ? playlist.Items[i].SDMessage.Name : "",
                         tmpDuration,
                         tmpInterval
                         );
