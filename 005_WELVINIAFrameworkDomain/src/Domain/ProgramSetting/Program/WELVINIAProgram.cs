@@ -308,7 +308,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                 });
             }
 
-            settings = result;
+            Settings = result;
         }
     }
 }
