@@ -120,7 +120,8 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
             {
                 if (!string.IsNullOrEmpty(IDStr))
                 {
-                    return data.Data.FirstOrDefault(p => p.No == IDStr).Name;
+                    var item = data.Data.FirstOrDefault(p => p.No == IDStr);
+                    return item != null ? item.Name : "";
                 }
                 else
                 {
@@ -135,7 +136,11 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
             {
                 if (!string.IsNullOrEmpty(IDStr))
                 {
-                    return data.Data.FirstOrDefault(p => p.No == IDStr).Playtime;
+                    var item = data.Data.FirstOrDefault(p => p.No == IDStr);
+                    if (item != null)
+                    {
+                        return item.Playtime;
+                    }
                 }
                 return 0;
             }
