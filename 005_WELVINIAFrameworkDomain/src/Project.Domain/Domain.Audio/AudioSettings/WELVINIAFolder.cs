@@ -26,8 +26,8 @@ namespace WELVINIA.Framework.Domain.AudioSetting
                 {
                     if (Directory.Exists(this.Path))
                     {
-                        var directories = Directory.EnumerateDirectories(this.Path);
-                        if (directories.Count() != this.Children.Count)
+                        var directories = Directory.EnumerateDirectories(this.Path).Where(d => (new DirectoryInfo(d).Attributes & System.IO.FileAttributes.Hidden) != System.IO.FileAttributes.Hidden);
+                        if (directories.Count() != this.Children.Count(c => !(c is WELVINIAAudioFile)))
                         {
                             return true;
                         }
