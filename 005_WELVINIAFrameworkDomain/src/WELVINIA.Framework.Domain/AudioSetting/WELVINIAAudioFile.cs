@@ -115,9 +115,9 @@ namespace WELVINIA.Framework.Domain.AudioSetting
                     Path = path,
                     Duration = file.Duration.TotalMilliseconds,
                     Size = file.Size,
-                    SampleRate = wav.WaveFmtChunk.SampleRate,
-                    BitRate = wav.WaveFmtChunk.BitRate,
-                    Channel = wav.WaveFmtChunk.Channels,
+                    SampleRate = wav.WaveFmtChunk != null ? wav.WaveFmtChunk.SampleRate : 0,
+                    BitRate = wav.WaveFmtChunk != null ? wav.WaveFmtChunk.BitRate : 0,
+                    Channel = wav.WaveFmtChunk != null ? wav.WaveFmtChunk.Channels : 0,
                     IsFileValid = ValidationWavAudioFile.CheckValidFormat(wav)
                 };
             }
