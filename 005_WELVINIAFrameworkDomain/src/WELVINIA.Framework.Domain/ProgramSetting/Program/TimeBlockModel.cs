@@ -110,9 +110,12 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Program
                 return false;
             }
 
-            int seconds = time.ToSeconds() % HourInDay.Max.ToSeconds();
+            int daySeconds = HourInDay.Max.ToSeconds();
+            int seconds = time.ToSeconds() % daySeconds;
             int startSeconds = this.Start.ToSeconds();
+            startSeconds = startSeconds > daySeconds ? startSeconds % daySeconds : startSeconds;
             int endSeconds = this.End.ToSeconds();
+            endSeconds = endSeconds > daySeconds ? endSeconds % daySeconds : endSeconds;
             if (startSeconds <= endSeconds)
             {
                 return startSeconds <= seconds && seconds <= endSeconds;
