@@ -156,6 +156,8 @@ namespace WELVINIA.Framework.Domain.Setting
                             }
                         }
                     }
+                    else
+                        throw new InvalidChecksumException("");
                 }
                 catch
                 {
