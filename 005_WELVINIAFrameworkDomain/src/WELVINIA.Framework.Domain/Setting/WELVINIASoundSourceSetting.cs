@@ -66,7 +66,12 @@ namespace WELVINIA.Framework.Domain.Setting
 
         public WELVINIASoundSourceSetting(byte[] byeOfPack)
         {
-            UnPack(byeOfPack, 0);
+            this.SourceKind = byeOfPack[0];
+            this.SourceID = byeOfPack[1];
+            if (!Validate())
+            {
+                throw new InvalidDataException("");
+            }
         }
 
         public WELVINIASoundSourceSetting()
