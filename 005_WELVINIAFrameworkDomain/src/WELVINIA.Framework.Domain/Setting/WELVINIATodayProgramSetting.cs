@@ -30,6 +30,7 @@ namespace WELVINIA.Framework.Domain.Setting
         public WELVINIATodayProgramSetting(WELVINIASettingBaseClass setting)
         {
             this.setting = setting;
+            this.Program = new WELVINIAProgram();
         }
 
         public override byte[] Pack()
