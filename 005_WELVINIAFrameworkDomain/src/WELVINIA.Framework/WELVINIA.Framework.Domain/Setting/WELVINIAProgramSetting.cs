@@ -803,8 +803,8 @@ namespace WELVINIA.Framework.Domain.Setting
                        weeklyScheduleType,
                        holidayScheduleType,
                        yearlyScheduleType,
-                        tmpScheduleModel.Program.IDStr,
-                        tmpScheduleModel.Program.Name,
+                        tmpScheduleModel.Program != null ? tmpScheduleModel.Program.IDStr : "",
+                        tmpScheduleModel.Program != null ? tmpScheduleModel.Program.Name : "",
                         Environment.NewLine);
 
                     tmp += tmp2;
