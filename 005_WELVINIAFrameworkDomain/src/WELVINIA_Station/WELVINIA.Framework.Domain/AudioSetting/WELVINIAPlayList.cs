@@ -43,7 +43,7 @@ namespace WELVINIA.Framework.Domain.AudioSetting
                 }
                 else
                 {
-                    intervals = null;
+                    Intervals = null;
                     Interval = 0;
                 }
             }
