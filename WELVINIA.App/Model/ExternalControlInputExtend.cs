@@ -201,7 +201,7 @@ namespace WELVINIA.App.Model
         {
             if (listAudioSetting != null)
             {
-                if (this.ExternalControlInput.PlayBackAudioSource != null && ((object)this.ExternalControlInput.PlayBackAudioSource).GetType() == typeof(MessageAudioSource))
+                if (this.ExternalControlInput.PlayBackAudioSource != null && this.ExternalControlInput.PlayBackAudioSource.GetType() == typeof(MessageAudioSource))
                 {
                     ExternalControlInput.AudioSourceName = listAudioSetting.SDMessages
                         .FirstOrDefault(p => p.IDInNo == this.ExternalControlInput.PlayBackAudioSource.Id).Name;
@@ -214,7 +214,7 @@ namespace WELVINIA.App.Model
                         audioSourceExtend.IsHasAudioSource = listAudioSetting.SDMessages
                             .FirstOrDefault(p => p.IDInNo == audioSourceExtend.AudioSource.Id).Duration > 0;
                 }
-                else if (this.ExternalControlInput.PlayBackAudioSource != null && ((object)this.ExternalControlInput.PlayBackAudioSource).GetType() == typeof(ListAudioSource))
+                else if (this.ExternalControlInput.PlayBackAudioSource != null && this.ExternalControlInput.PlayBackAudioSource.GetType() == typeof(ListAudioSource))
                 {
                     ExternalControlInput.AudioSourceName = listAudioSetting.PlayLists
                         .FirstOrDefault(p => p.IDInNo == this.ExternalControlInput.PlayBackAudioSource.Id).Name;
@@ -227,12 +227,12 @@ namespace WELVINIA.App.Model
                         audioSourceExtend.IsHasAudioSource = listAudioSetting.PlayLists
                             .FirstOrDefault(p => p.IDInNo == audioSourceExtend.AudioSource.Id).Duration > 0;
                 }
-                else if (this.AudioSourceExtend != null && this.ExternalControlInput.PlayBackAudioSource != null && ((object)this.ExternalControlInput.PlayBackAudioSource).GetType() == typeof(OriginAudioSource))
+                else if (this.AudioSourceExtend != null && this.ExternalControlInput.PlayBackAudioSource != null && this.ExternalControlInput.PlayBackAudioSource.GetType() == typeof(OriginAudioSource))
                 {
                     ExternalControlInput.AudioSourceName = this.AudioSourceExtend.AudioSource.Name;
                     ExternalControlInput.Duration = DurationToString.Convert((int)this.AudioSourceExtend.AudioSource.Duration);
                 }
-                else if (this.ExternalControlInput.PlayBackAudioSource != null && ((object)this.ExternalControlInput.PlayBackAudioSource).GetType() == typeof(SimpleSDAudioSource))
+                else if (this.ExternalControlInput.PlayBackAudioSource != null && this.ExternalControlInput.PlayBackAudioSource.GetType() == typeof(SimpleSDAudioSource))
                 {
                     ExternalControlInput.AudioSourceName = listAudioSetting.SDMessages
                                 .FirstOrDefault(p => p.IDInNo == this.ExternalControlInput.PlayBackAudioSource.Id) == null ? "" :
@@ -256,7 +256,7 @@ namespace WELVINIA.App.Model
             }
             else
             {
-                if (this.AudioSourceExtend != null && this.ExternalControlInput.PlayBackAudioSource != null && ((object)this.ExternalControlInput.PlayBackAudioSource).GetType() == typeof(OriginAudioSource))
+                if (this.AudioSourceExtend != null && this.ExternalControlInput.PlayBackAudioSource != null && this.ExternalControlInput.PlayBackAudioSource.GetType() == typeof(OriginAudioSource))
                 {
                     ExternalControlInput.AudioSourceName = this.AudioSourceExtend.AudioSource.Name;
                     ExternalControlInput.Duration = DurationToString.Convert((int)this.AudioSourceExtend.AudioSource.Duration);

@@ -13,7 +13,7 @@ namespace WELVINIA.App.Model
             List<WELVINIAFolderItem> subFolders = new List<WELVINIAFolderItem>();
             ShellItem root = new ShellItem();
             var result = new WELVINIAFolder() { Name = root.DisplayName, Path = root.Path, ShellItem = root };
-            var subShellFolders = (System.Collections.ArrayList)root.GetSubFolders();
+            var subShellFolders = root.GetSubFolders();
             foreach (ShellItem item in subShellFolders)
             {
                 subFolders.Add(new WELVINIAFolder() { Name = item.DisplayName, Path = item.Path, ShellItem = item });

@@ -60,7 +60,7 @@ namespace WELVINIA.App.Model
                         foreach (var item in ((List<object>)items))
                         {
                             var target = new TargetFunctionAssignment();
-                            target.TargetSource = (object)item;
+                            target.TargetSource = item;
                             if (ListAudioSetting != null)
                             {
                                 if (item is MessageAudioSource)

@@ -101,7 +101,7 @@ namespace WELVINIA.App.Model
         {
         	logDataSetting = new WELVINIALogDataSetting();
             Stream s =
-                (Stream)Assembly.GetExecutingAssembly().GetManifestResourceStream("WELVINIA.App.WELVINIALog.xml");
+                Assembly.GetExecutingAssembly().GetManifestResourceStream("WELVINIA.App.WELVINIALog.xml");
 
             if (s != null)
             {

@@ -449,7 +449,7 @@ namespace WELVINIA.App.Model
                         viewModel.ChangeStartTime(this.ProgramSettings.ProgramChangeTime);
                     }
 
-                    Application.Current.Dispatcher.Invoke((Action)delegate
+                    Application.Current.Dispatcher.Invoke(delegate
                     {
                         View.TodayProgramSettingView view = new View.TodayProgramSettingView()
                         {

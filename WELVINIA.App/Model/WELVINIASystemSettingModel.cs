@@ -470,7 +470,7 @@ namespace WELVINIA.App.Model
                             else
                                 // Select Audio source
                                 if (item.Key == typeof(AudioSource) &&
-                                ((int)WELVINIASystemSetting.FunctionAssignments[i - 1].FunctionAssignmentType != 5) && (int)WELVINIASystemSetting.FunctionAssignments[i - 1].FunctionAssignmentType != 0)
+                                (WELVINIASystemSetting.FunctionAssignments[i - 1].FunctionAssignmentType != 5) && WELVINIASystemSetting.FunctionAssignments[i - 1].FunctionAssignmentType != 0)
                             {
                                 functionAssignmentExtend.SelectItemAssignmentFunction = item;
                             }
@@ -610,7 +610,7 @@ namespace WELVINIA.App.Model
                             else
                                 // Select Audio source
                                 if (item.Key == typeof(AudioSource) &&
-                                ((int)WELVINIASystemSetting.FunctionAssignments[i - 1].FunctionAssignmentType != 5) && (int)WELVINIASystemSetting.FunctionAssignments[i - 1].FunctionAssignmentType != 0)
+                                (WELVINIASystemSetting.FunctionAssignments[i - 1].FunctionAssignmentType != 5) && WELVINIASystemSetting.FunctionAssignments[i - 1].FunctionAssignmentType != 0)
                             {
                                 functionAssignmentExtend.SelectItemAssignmentFunction = item;
                             }
@@ -749,7 +749,7 @@ namespace WELVINIA.App.Model
                             else
                                 // Select Audio source
                                 if (item.Key == typeof(AudioSource) &&
-                                ((int)WELVINIASystemSetting.FunctionAssignments[i - 1].FunctionAssignmentType != 5) && (int)WELVINIASystemSetting.FunctionAssignments[i - 1].FunctionAssignmentType != 0)
+                                (WELVINIASystemSetting.FunctionAssignments[i - 1].FunctionAssignmentType != 5) && WELVINIASystemSetting.FunctionAssignments[i - 1].FunctionAssignmentType != 0)
                             {
                                 functionAssignmentExtend.SelectItemAssignmentFunction = item;
                             }

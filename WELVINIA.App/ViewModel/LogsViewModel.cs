@@ -113,10 +113,10 @@ namespace WELVINIA.App.ViewModel
                     if (result == Result.OK)
                     {
                         System.Windows.Application.Current.Dispatcher.Invoke(
-                                (System.Action)(() =>
+                                () =>
                                 {
                                     CustomMessageBox.ShowDialogInfo(WELVINIA.Framework.Resources.Properties.Resources.MsgOperationSuccess);
-                                }));        
+                                });        
                     }
                 }
                

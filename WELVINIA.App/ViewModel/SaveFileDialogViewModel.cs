@@ -98,11 +98,11 @@ namespace WELVINIA.App.ViewModel
 			{
 				this.locations = new ObservableCollection<WELVINIAFolder>();
 				WELVINIAFolder localFolder = new WELVINIAFolder();
-				((WELVINIAFolderItem)localFolder).Name = Resources.TitleLocalFolder;
+				localFolder.Name = Resources.TitleLocalFolder;
 				localFolder.Icon = "/WELVINIA.App;component/Images/diskdrive.png";
 				this.locations.Add(localFolder);
 				WELVINIAFolder sdFolder = new WELVINIAFolder();
-				((WELVINIAFolderItem)sdFolder).Name = Resources.TitleSDDriver;
+				sdFolder.Name = Resources.TitleSDDriver;
 				sdFolder.Icon = "/WELVINIA.App;component/Images/sd_storage.png";
 				this.locations.Add(sdFolder);
 				return this.locations;

@@ -90,7 +90,7 @@ namespace WELVINIA.App.ViewModel
             ListPrograms = father.Programs.ProgramSetting.Setting.Programs;
 
             WeeklySettingItemVMs = LoadWeeklyScheduleSettings(Father.Programs.ProgramSetting.Setting.WeeklySchedules);
-            ListWeeklySettingItems = new ObservableCollection<WeeklySettingItem>(WeeklySettingItemVMs.Select(p => (WeeklySettingItem)p.Setting));
+            ListWeeklySettingItems = new ObservableCollection<WeeklySettingItem>(WeeklySettingItemVMs.Select(p => p.Setting));
 
             IsShowChildForm = false;
         }
@@ -105,7 +105,7 @@ namespace WELVINIA.App.ViewModel
 
 
             weeklySettingItemVMs = LoadWeeklyScheduleSettings(Father.Programs.ProgramSetting.Setting.WeeklySchedules);
-            ListWeeklySettingItems = new ObservableCollection<WeeklySettingItem>(WeeklySettingItemVMs.Select(p => (WeeklySettingItem)p.Setting));
+            ListWeeklySettingItems = new ObservableCollection<WeeklySettingItem>(WeeklySettingItemVMs.Select(p => p.Setting));
 
             father.ListWeeklySetting = ListWeeklySettingItems;
 

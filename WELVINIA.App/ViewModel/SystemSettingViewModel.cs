@@ -267,23 +267,23 @@ namespace WELVINIA.App.ViewModel
                         {
                             if (SystemSetting.SaveFileCSV(dlg.FileName))
                             {
-                                Application.Current.Dispatcher.Invoke((Action)(()=>
+                                Application.Current.Dispatcher.Invoke(() =>
                                 {
                                     if (showprogress != null)
                                     {
                                         showprogress.Close();
                                         showprogress = null;
                                     }
-                                }));
+                                });
                             }
                         }
                         catch (Exception e)
                         {
-                            Application.Current.Dispatcher.Invoke((Action)(() =>
+                            Application.Current.Dispatcher.Invoke(() =>
                             {
                                 if (showprogress != null) showprogress.Close();
                                 action(e);
-                            }));
+                            });
                         }
 
                     });
@@ -359,7 +359,7 @@ namespace WELVINIA.App.ViewModel
                             {
                                 if(SystemSetting.Load(path))
                                 {
-                                    Application.Current.Dispatcher.Invoke((Action)(()=>
+                                    Application.Current.Dispatcher.Invoke(() =>
                                     {
                                         if (showprogress != null)
                                         {
@@ -369,16 +369,16 @@ namespace WELVINIA.App.ViewModel
                                         OnPropertyChanged("SystemSetting");
                                         this.AcceptChanges();
                                         TitleSettingSystem = string.Format(Framework.Resources.Properties.Resources.TitleNewSettingSystem, device.Name, Path.GetFileName(path));
-                                    }));
+                                    });
                                 }
                             }
                             catch (Exception e)
                             {
-                                Application.Current.Dispatcher.Invoke((Action)(() =>
+                                Application.Current.Dispatcher.Invoke(() =>
                                 {
                                     if (showprogress != null) showprogress.Close();
                                     action(e);
-                                }));
+                                });
                             }
 
                         });
@@ -432,7 +432,7 @@ namespace WELVINIA.App.ViewModel
                         {
                             if (SystemSetting.Save(path))
                             {
-                                Application.Current.Dispatcher.Invoke((Action)(()=>
+                                Application.Current.Dispatcher.Invoke(() =>
                                     {
                                         if (showprogress != null)
                                         {
@@ -442,30 +442,30 @@ namespace WELVINIA.App.ViewModel
                                         CustomMessageBox.ShowDialogInfo(Framework.Resources.Properties.Resources.MsgOperationSuccess);
                                         this.AcceptChanges();
                                         TitleSettingSystem = string.Format(Framework.Resources.Properties.Resources.TitleNewSettingSystem, device.Name, Path.GetFileName(path));
-                                    }));
+                                    });
                             }
                             else
                             {
-                                Application.Current.Dispatcher.Invoke((Action)(() =>
+                                Application.Current.Dispatcher.Invoke(() =>
                                 {
                                     CustomMessageBox.ShowDialogError(Framework.Resources.Properties.Resources.ErrorCodeFileNoPermissionWrite);
-                                }));
+                                });
                             }
                         }
                         catch (Exception e)
                         {
-                            Application.Current.Dispatcher.Invoke((Action)(() =>
+                            Application.Current.Dispatcher.Invoke(() =>
                            {
                                if (showprogress != null) showprogress.Close();
                                action(e);
-                           }));
+                           });
                         }
                         finally
                         {
-                            Application.Current.Dispatcher.Invoke((Action)(() =>
+                            Application.Current.Dispatcher.Invoke(() =>
                             {
                                 if (showprogress != null) showprogress.Close();
-                            }));
+                            });
                             
                         }
                     });

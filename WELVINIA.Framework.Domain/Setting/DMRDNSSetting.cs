@@ -157,7 +157,7 @@ namespace WELVINIA.Framework.Domain.Setting
         {
             bool valid = true;
 
-            if (DNSMode != (byte)0x01 && DNSMode != (byte)0x00)
+            if (DNSMode != 0x01 && DNSMode != 0x00)
             {
                 valid = false;
             }

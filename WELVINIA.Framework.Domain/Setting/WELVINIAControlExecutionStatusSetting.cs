@@ -58,7 +58,7 @@ namespace WELVINIA.Framework.Domain.Setting
 
         public override bool Validate()
         {
-            if (ExecutionStatus != (byte)0 && ExecutionStatus != (byte)1)
+            if (ExecutionStatus != 0 && ExecutionStatus != 1)
             {
                 return false;
             }

@@ -64,17 +64,17 @@ namespace WELVINIA.Framework.Domain.Setting
         public override bool Validate()
         {
             bool valid = true;
-            if (PlaybackStatus != (byte)0 &&
-                PlaybackStatus != (byte)1)
+            if (PlaybackStatus != 0 &&
+                PlaybackStatus != 1)
             {
                 valid = false;
             }
 
-            if (AudioSourceKind != (byte)3 &&
-                 AudioSourceKind != (byte)1 &&
-                 AudioSourceKind != (byte)2 &&
-                 AudioSourceKind != (byte)4 &&
-                 AudioSourceKind != (byte)0)
+            if (AudioSourceKind != 3 &&
+                 AudioSourceKind != 1 &&
+                 AudioSourceKind != 2 &&
+                 AudioSourceKind != 4 &&
+                 AudioSourceKind != 0)
             {
                 valid = false;
             }

@@ -363,7 +363,7 @@ namespace WELVINIA.Framework.Domain.Setting
         public override bool Validate()
         {
             bool valid = true;
-            if (DHCPSetting != (byte)0x01 && DHCPSetting != (byte)0x00)
+            if (DHCPSetting != 0x01 && DHCPSetting != 0x00)
             {
                 valid = false;
             }

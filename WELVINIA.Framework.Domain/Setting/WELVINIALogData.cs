@@ -47,7 +47,7 @@ namespace WELVINIA.Framework.Domain.Setting
                         stream.Position = 0;
                         BinaryReader reader = new BinaryReader(stream);
 
-                        this.OccuredDateTime = new DateTime((int)reader.ReadInt16(),
+                        this.OccuredDateTime = new DateTime(reader.ReadInt16(),
                                                      System.Convert.ToInt32(reader.ReadByte()),
                                                      System.Convert.ToInt32(reader.ReadByte()),
                                                      System.Convert.ToInt32(reader.ReadByte()),

@@ -366,7 +366,7 @@ namespace WELVINIA.Framework.Domain.Setting
                                         && tempDate >= (d as DateRangeHolidaySchedule).StartDate
                                         && tempDate <= (d as DateRangeHolidaySchedule).EndDate)
                                         || ((d is DateRangeHolidaySchedule == false)
-                                           && (d as HolidaySchedule).Date == tempDate)
+                                           && d.Date == tempDate)
                                         ).FirstOrDefault();
 
                                         if (holiday != null)

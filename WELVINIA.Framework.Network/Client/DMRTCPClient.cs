@@ -383,16 +383,16 @@ namespace WELVINIA.Framework.Network.Client
                                 if (dataLength > BufferSize)
                                 {
                                     pkgSize = this.bufferSize;
-                                    dataLength -= (int)pkgSize;
+                                    dataLength -= pkgSize;
                                 }
                                 else
                                 {
                                     pkgSize = dataLength;
                                 }
-                                bytes = new byte[(int)pkgSize];
+                                bytes = new byte[pkgSize];
 
-                                fs.Read(bytes, 0, (int)pkgSize);
-                                stream.Write(bytes, 0, (int)pkgSize);
+                                fs.Read(bytes, 0, pkgSize);
+                                stream.Write(bytes, 0, pkgSize);
                                 System.Threading.Thread.Sleep(10);
 
                                 //if server requested interrupt sending data
@@ -564,7 +564,7 @@ namespace WELVINIA.Framework.Network.Client
                             {
                                 if (receivedOffset == receivedBytes.Length && receivedBytes.Length < dataSize)
                                 {
-                                    Array.Resize(ref receivedBytes, (int)Math.Min((long)dataSize, Math.Max(2L * receivedBytes.Length, (long)BufferSize)));
+                                    Array.Resize(ref receivedBytes, (int)Math.Min(dataSize, Math.Max(2L * receivedBytes.Length, BufferSize)));
                                 }
 
                                 readSize = stream.Read(receivedBytes, receivedOffset, receivedBytes.Length - receivedOffset);
@@ -685,11 +685,11 @@ namespace WELVINIA.Framework.Network.Client
                     if (string.IsNullOrEmpty(receivingFilePath))
                     {
                         responseBytes = new byte[offset];
-                        Array.Copy(bytesToRead, responseBytes, (int)datasize);
+                        Array.Copy(bytesToRead, responseBytes, datasize);
 
                         if (receivedBytes != null)
                         {
-                            Array.Copy(receivedBytes, 0, responseBytes, (int)datasize, receivedBytes.Length);
+                            Array.Copy(receivedBytes, 0, responseBytes, datasize, receivedBytes.Length);
                         }
                     }
                     else
@@ -700,13 +700,13 @@ namespace WELVINIA.Framework.Network.Client
                         receivingFs = null;
 
                         responseBytes = new byte[datasize];
-                        Array.Copy(bytesToRead, responseBytes, (int)datasize);
+                        Array.Copy(bytesToRead, responseBytes, datasize);
                     }
                 }
                 else
                 {
                     responseBytes = new byte[datasize];
-                    Array.Copy(bytesToRead, responseBytes, (int)datasize);
+                    Array.Copy(bytesToRead, responseBytes, datasize);
                 }
 
                 bytesToRead = null;

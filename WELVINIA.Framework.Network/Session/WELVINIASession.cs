@@ -405,7 +405,7 @@ namespace WELVINIA.Framework.Network.Session
                     {
                         break;
                     }
-                    var status = this.AudioSourceInfoListSetting.SourceExistenceStatus[((WELVINIAAudioFile)audio).IDInNo - 1];
+                    var status = this.AudioSourceInfoListSetting.SourceExistenceStatus[audio.IDInNo - 1];
 
                     if (status != 2)
                     {
@@ -413,7 +413,7 @@ namespace WELVINIA.Framework.Network.Session
                         WELVINIASoundSourceDownloadSetting audioFileSetting = new WELVINIASoundSourceDownloadSetting(audio)
                         {
                             //pls notice: wav file is not neccessary to exist
-                            ReceivingAudioFilePath = System.IO.Path.GetDirectoryName(DownloadPath) + "\\" + string.Format("MSG{0:d3}", ((WELVINIAAudioFile)audio).IDInNo) + ".wav"
+                            ReceivingAudioFilePath = System.IO.Path.GetDirectoryName(DownloadPath) + "\\" + string.Format("MSG{0:d3}", audio.IDInNo) + ".wav"
                         };
 
                         //add to transaction
@@ -422,7 +422,7 @@ namespace WELVINIA.Framework.Network.Session
                     else
                     {
                         audio.FileName = "";
-                        ((WELVINIAFolderItem)audio).Path = "";
+                        audio.Path = "";
                         audio.TargetSource = null;
                     }
                 }

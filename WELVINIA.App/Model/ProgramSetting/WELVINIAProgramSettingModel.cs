@@ -135,7 +135,7 @@ namespace WELVINIA.App.Model.ProgramSetting
                     else
                     {
                         index = datetimeutil.GetNumberDay(StartTime, item.Date);
-                        var copy = ((WELVINIAScheduleModel)item).Clone();
+                        var copy = item.Clone();
                         Setting.Schedules[index].UpdateSchedule(copy);
                     }
                 }
@@ -269,7 +269,7 @@ namespace WELVINIA.App.Model.ProgramSetting
                         this.setting.HolidayScheduleDatas = holidaydata;
                     }
 
-                    if (((WELVINIASettingBaseClass)this.setting).Validate("").Code == ErrorCode.SUCCESS && !string.IsNullOrEmpty(Path))
+                    if (this.setting.Validate("").Code == ErrorCode.SUCCESS && !string.IsNullOrEmpty(Path))
                     {
                         this.Save(Path);
                     }
@@ -335,9 +335,9 @@ namespace WELVINIA.App.Model.ProgramSetting
         {
             try
             {
-                if (((WELVINIASettingBaseClass)this.setting).Validate("").Code == ErrorCode.SUCCESS)
+                if (this.setting.Validate("").Code == ErrorCode.SUCCESS)
                 {
-                    var data = ((WELVINIASettingBaseClass)this.setting).Pack();
+                    var data = this.setting.Pack();
 
                     if (File.Exists(fullPath))
                     {
@@ -367,10 +367,10 @@ namespace WELVINIA.App.Model.ProgramSetting
 
         public void Load(string fullPath = null)
         {
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
-                ((WELVINIASettingBaseClass)this.setting).UnPack(File.ReadAllBytes(fullPath), 0);
-            }));
+                this.setting.UnPack(File.ReadAllBytes(fullPath), 0);
+            });
             if (this.setting.HolidayScheduleDatas == null)
             {
                 var holidaybuilder = new HolidayBuilder();
@@ -392,7 +392,7 @@ namespace WELVINIA.App.Model.ProgramSetting
                         {
                             foreach (var itemTimeline in item.Timelines)
                             {
-                                AudioSource audiosource = AudioSourceDictionary[((WELVINIA.Framework.Domain.ProgramSetting.Program.TimeBlockModelPlayAudioSource)(TimeBlockModelPlayAudioSource)itemTimeline).AudioSource.GetType()].FirstOrDefault(p => p.Id == ((TimeBlockModelPlayAudioSource)itemTimeline).AudioSource.Id);
+                                AudioSource audiosource = AudioSourceDictionary[((TimeBlockModelPlayAudioSource)itemTimeline).AudioSource.GetType()].FirstOrDefault(p => p.Id == ((TimeBlockModelPlayAudioSource)itemTimeline).AudioSource.Id);
                                 ((TimeBlockModelPlayAudioSource)itemTimeline).AudioSource = audiosource;
                             }
                         }
@@ -400,7 +400,7 @@ namespace WELVINIA.App.Model.ProgramSetting
                 }
             }
 
-            ((WELVINIASettingBaseClass)setting).Validate("");
+            setting.Validate("");
         }
 
         public bool SaveFileCSV(string path, ObservableCollection<TimelineGridViewModel> workgrid)
@@ -447,7 +447,7 @@ namespace WELVINIA.App.Model.ProgramSetting
                 else
                 {
                     var data = File.ReadAllBytes(path);
-                    ((WELVINIASettingBaseClass)AudioSetting).UnPack(data, 0);
+                    AudioSetting.UnPack(data, 0);
                     foreach (var item in AudioSetting.SDMessages)
                     {
                         path = Path.GetDirectoryName(path) + "//" + item.FileName;
@@ -472,7 +472,7 @@ namespace WELVINIA.App.Model.ProgramSetting
             {
                 SystemSetting = new WELVINIASystemSetting();
                 var data = File.ReadAllBytes(path);
-                ((WELVINIASettingBaseClass)SystemSetting).UnPack(data, 0);
+                SystemSetting.UnPack(data, 0);
 
             }
             catch (Exception)

@@ -282,11 +282,11 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                         this.PlayListTree = this.CreatePlayList(((WELVINIAPlayList)item).Items);
                         foreach (var media in ((WELVINIAPlayList)item).Items)
                         {
-                            if (media != null && media.SDMessage != null && ((WELVINIAAudioFile)media.SDMessage).IDInNo > 0)
+                            if (media != null && media.SDMessage != null && media.SDMessage.IDInNo > 0)
                             {
-                                if (media.SDMessage.TargetSource != null && File.Exists((media.SDMessage.TargetSource as WELVINIAFolderItem).Path))
+                                if (media.SDMessage.TargetSource != null && File.Exists(media.SDMessage.TargetSource.Path))
                                 {
-                                    audioFile = AudioFileFactory.CreateAudioFile((media.SDMessage.TargetSource as WELVINIAFolderItem).Path);
+                                    audioFile = AudioFileFactory.CreateAudioFile(media.SDMessage.TargetSource.Path);
 
                                     audioFile.SlientTime = (float)(media.SilentTime * 0.1);
 
@@ -306,9 +306,9 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                     }
                     else
                     {
-                        if (item != null && !string.IsNullOrEmpty(((WELVINIAFolderItem)item).Path))
+                        if (item != null && !string.IsNullOrEmpty(item.Path))
                         {
-                            audioFile = AudioFileFactory.CreateAudioFile(((WELVINIAFolderItem)item).Path);
+                            audioFile = AudioFileFactory.CreateAudioFile(item.Path);
                             audioFile.SlientTime = 0f;
                             listAudioFile.Add(audioFile);
                             audioFile.Dispose();
@@ -335,7 +335,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
 
                 if (this.PlayListTree != null && this.PlayListTree.Count == 2 && this.PlayListTree[1].SDMessage != null
                     && this.PlayListTree[1].SDMessage.TargetSource != null
-                    && !File.Exists((this.PlayListTree[1].SDMessage.TargetSource as WELVINIAFolderItem).Path))
+                    && !File.Exists(this.PlayListTree[1].SDMessage.TargetSource.Path))
                 {
                     this.IsEnableButtonNext = false;
                 }
@@ -453,7 +453,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
             }
             if (this.PlayListTree != null && this.PlayListTree.Count == 2 && this.PlayListTree[1].SDMessage != null
                 && this.PlayListTree[1].SDMessage.TargetSource != null
-                && !File.Exists((this.PlayListTree[1].SDMessage.TargetSource as WELVINIAFolderItem).Path))
+                && !File.Exists(this.PlayListTree[1].SDMessage.TargetSource.Path))
             {
                 this.IsEnableButtonNext = false;
             }

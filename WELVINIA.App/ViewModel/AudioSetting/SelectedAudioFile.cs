@@ -58,7 +58,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                 if (forceground == null)
                 {
                     if (this.SDMessage != null && this.SDMessage.TargetSource != null
-                        && System.IO.File.Exists((this.SDMessage.TargetSource as WELVINIAFolderItem).Path))
+                        && System.IO.File.Exists(this.SDMessage.TargetSource.Path))
                     {
                         forceground = "#000000";
                     }

@@ -184,7 +184,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
 
                     foreach (var cell in dropInfo.Data as IList)
                     {
-                        ((IList)source).Add((WELVINIAAudioFile)cell as WELVINIAAudioFile);
+                        ((IList)source).Add((WELVINIAAudioFile)cell);
                     }
 
                     source.Sort(p => p.IDInNo);

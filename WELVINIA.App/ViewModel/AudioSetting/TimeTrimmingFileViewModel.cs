@@ -47,7 +47,7 @@ namespace WELVINIA.App.ViewModel.AudioSetting
                 StartHour = ts.Hours;
                 StartMinute = ts.Minutes;
                 StartSecond = ts.Seconds;
-                StartMilliSecond = ((int)ts.Milliseconds/100)*100;
+                StartMilliSecond = (ts.Milliseconds / 100)*100;
                 if (ChangeTimes != null) ChangeTimes();
             }            
             get { return Math.Round(time,3); }

@@ -286,7 +286,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting
                                             showprogress.Close();
                                         }
 
-                                        action.Invoke((Exception)ex);
+                                        action.Invoke(ex);
                                     });
                                 }
                             }));
@@ -412,7 +412,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting
                                         showprogress.Close();
                                     }
 
-                                    action.Invoke((Exception)ex);
+                                    action.Invoke(ex);
                                 });
                             }
                             finally
@@ -769,7 +769,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting
                                     showprogress.Close();
                                 }
 
-                                action.Invoke((Exception)ex);
+                                action.Invoke(ex);
                             });
                         }
                     }));

@@ -25,9 +25,9 @@ namespace WELVINIA.Controls.ZendeBex.Controls
             {
                 for (int i = 0; i < Lines; i++)
                 {
-                    ctx.BeginFigure(new Point((double)(i * OffSet), 0), false, false);
+                    ctx.BeginFigure(new Point(i * OffSet, 0), false, false);
 
-                    ctx.LineTo(new Point((double)(i * OffSet), Utilities.RowHeight), true, false);
+                    ctx.LineTo(new Point(i * OffSet, Utilities.RowHeight), true, false);
                 }
             }
             return geometry;

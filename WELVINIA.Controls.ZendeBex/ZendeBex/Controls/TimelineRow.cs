@@ -301,7 +301,7 @@ namespace WELVINIA.Controls.ZendeBex.Controls
                     AudioSource source = ((TimeBlockModelWithAudioSource)info).AudioSource;
                     if (source != null)
                     {
-                        infoString += FrameworkResources.LabelAudioSrc + " : " + ((BaseModel)source).IDStr;
+                        infoString += FrameworkResources.LabelAudioSrc + " : " + source.IDStr;
                         infoString += Environment.NewLine;
                         if (info is TimeBlockModelPlayAudioSource)
                         {

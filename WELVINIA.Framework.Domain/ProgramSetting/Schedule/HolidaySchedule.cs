@@ -55,7 +55,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Schedule
             else if (schedule is WeeklySchedule)
             {
                 this.LowerPriority = schedule;
-                ((WELVINIAScheduleModel)schedule).HigherPriority = this;
+                schedule.HigherPriority = this;
             }
         }
 

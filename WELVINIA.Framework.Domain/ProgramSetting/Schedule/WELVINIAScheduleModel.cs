@@ -27,7 +27,7 @@ namespace WELVINIA.Framework.Domain.ProgramSetting.Schedule
             get
             {
                 if (HigherPriority != null)
-                    return ((WELVINIAScheduleModel)HigherPriority).Color;
+                    return HigherPriority.Color;
 
                 return RealColor;
             }

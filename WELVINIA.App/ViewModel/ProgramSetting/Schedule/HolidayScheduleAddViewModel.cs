@@ -503,7 +503,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
                     holidaydescription.EffectingYear = SelectedEffectYear;
                     holidaydescription.ProgramID = 255;
 
-                    holidaySchedule = holidaydescription as DateRangeHolidaySchedule;
+                    holidaySchedule = holidaydescription;
 
                     holidaySchedulePopupVM.ScheduleVM.Father.Programs.ProgramSetting.HolidaySchedules.Add(holidaySchedule);//to save going back to main page
 
@@ -547,7 +547,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
                         holidaySchedule = holidaydescription as FixedDateSingleDayHolidaySchedule;
 
                         holidaySchedule.Program = editingHolidaySchedule.SelectedProgram;
-                        holidaySchedule.ProgramID = (int)editingHolidaySchedule.SelectedProgram.ID;
+                        holidaySchedule.ProgramID = editingHolidaySchedule.SelectedProgram.ID;
 
                         editingHolidaySchedule = holidaySchedulePopupVM.GetFromHolidaySchedules(holidaySchedule);
                         holidaySchedulePopupVM.UpdateHolidaySchedule(editingHolidaySchedule);
@@ -563,10 +563,10 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
                     holidaydescription.HolidayScheduleType = SelectedHolidayType;
                     holidaydescription.EffectingYear = SelectedEffectYear;
 
-                    holidaySchedule = holidaydescription as DateRangeHolidaySchedule;
+                    holidaySchedule = holidaydescription;
 
                     holidaySchedule.Program = editingHolidaySchedule.SelectedProgram;
-                    holidaySchedule.ProgramID = (int)editingHolidaySchedule.SelectedProgram.ID;
+                    holidaySchedule.ProgramID = editingHolidaySchedule.SelectedProgram.ID;
 
                     editingHolidaySchedule = holidaySchedulePopupVM.GetFromHolidaySchedules(holidaySchedule);
                     holidaySchedulePopupVM.UpdateHolidaySchedule(editingHolidaySchedule);
@@ -581,7 +581,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
                     holidaySchedule.HolidayScheduleType = this.selectedHolidayType;
 
                     holidaySchedule.Program = editingHolidaySchedule.SelectedProgram;
-                    holidaySchedule.ProgramID = (int)editingHolidaySchedule.SelectedProgram.ID;
+                    holidaySchedule.ProgramID = editingHolidaySchedule.SelectedProgram.ID;
 
                     //update front
                     editingHolidaySchedule = holidaySchedulePopupVM.GetFromHolidaySchedules(holidaySchedule);
@@ -635,7 +635,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
                     daterangeholidayschedule.EffectingYear = SelectedEffectYear;
                     daterangeholidayschedule.ProgramID = 255;
 
-                    HolidayScheduleSettingItemViewModel tmp_=holidaySchedulePopupVM.GetFromHolidaySchedules(daterangeholidayschedule as HolidaySchedule);
+                    HolidayScheduleSettingItemViewModel tmp_=holidaySchedulePopupVM.GetFromHolidaySchedules(daterangeholidayschedule);
                     for (int year_ = 2015; year_ <= 2050; year_++)
                     {
                         var day = System.DateTime.DaysInMonth(year_, StartDate.Month);
@@ -710,7 +710,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
                     daterangeholidayschedule.EffectingYear = SelectedEffectYear;
                     daterangeholidayschedule.ProgramID = 255;
 
-                    HolidayScheduleSettingItemViewModel tmp_ = holidaySchedulePopupVM.GetFromHolidaySchedules(daterangeholidayschedule as HolidaySchedule);
+                    HolidayScheduleSettingItemViewModel tmp_ = holidaySchedulePopupVM.GetFromHolidaySchedules(daterangeholidayschedule);
                     for (int year_ = 2015; year_ <= 2050; year_++)
                     {
                         var day = System.DateTime.DaysInMonth(year_, StartDate.Month);
@@ -757,7 +757,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
                     daterangeholidayschedule.EffectingYear = SelectedEffectYear;
                     daterangeholidayschedule.ProgramID = 255;
 
-                    HolidayScheduleSettingItemViewModel tmp_ = holidaySchedulePopupVM.GetFromHolidaySchedules(daterangeholidayschedule as HolidaySchedule);
+                    HolidayScheduleSettingItemViewModel tmp_ = holidaySchedulePopupVM.GetFromHolidaySchedules(daterangeholidayschedule);
                     HolidayScheduleSettingItemViewModel tmpold = editingHolidaySchedule != null ? new HolidayScheduleSettingItemViewModel(editingHolidaySchedule, Year, holidaySchedulePopupVM.ScheduleVM.ListPrograms) : new HolidayScheduleSettingItemViewModel(holidaySchedulePopupVM.ScheduleVM.ListPrograms);
                     HolidayScheduleSettingItemViewModel tmptmp_ = new HolidayScheduleSettingItemViewModel(tmp_, Year, holidaySchedulePopupVM.ScheduleVM.ListPrograms);
 
@@ -811,7 +811,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
                         daterangeholidayschedule_.EffectingYear = SelectedEffectYear;
                         daterangeholidayschedule_.ProgramID = 255;
 
-                        HolidayScheduleSettingItemViewModel tmp_ = holidaySchedulePopupVM.GetFromHolidaySchedules(daterangeholidayschedule_ as HolidaySchedule);
+                        HolidayScheduleSettingItemViewModel tmp_ = holidaySchedulePopupVM.GetFromHolidaySchedules(daterangeholidayschedule_);
 
                         var day = System.DateTime.DaysInMonth(year, StartDate.Month);
                         if (day >= StartDate.Day)

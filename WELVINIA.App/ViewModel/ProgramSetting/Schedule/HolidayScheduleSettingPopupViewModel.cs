@@ -400,7 +400,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
             if (schedule != null)
             {
                schedule.Program = obj;
-               schedule.ProgramID = (int)obj.ID;
+               schedule.ProgramID = obj.ID;
 
             }
             else
@@ -409,7 +409,7 @@ namespace WELVINIA.App.ViewModel.ProgramSetting.Schedule
                if (otherschedule != null)
                {
                   otherschedule.Program = obj;
-                  otherschedule.ProgramID = (int)obj.ID;
+                  otherschedule.ProgramID = obj.ID;
                }
             }
          }
