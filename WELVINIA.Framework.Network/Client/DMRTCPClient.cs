@@ -7,6 +7,7 @@ using System.Net.NetworkInformation;
 using System.IO;
 using System.Threading;
 using WELVINIA.Framework.Domain;
+using WELVINIA.Framework.Network.Domain;
 
 
     #region コメント
@@ -453,7 +454,7 @@ namespace WELVINIA.Framework.Network.Client
                 {
                     try
                     {
-                        datasize = stream.Read(bytesToRead, 0, 64);
+                        datasize = stream.Read(bytesToRead, 0, WELVINIAHeaderBaseClass.HEADER_LENGTH);
                     }
                     catch (Exception ex)
                     {
@@ -496,9 +497,9 @@ namespace WELVINIA.Framework.Network.Client
                 if (datasize == 0)
                     throw new TimeoutException();
 
-                while (datasize < 64)
+                while (datasize < WELVINIAHeaderBaseClass.HEADER_LENGTH)
                 {
-                    int headerRead = stream.Read(bytesToRead, datasize, 64 - datasize);
+                    int headerRead = stream.Read(bytesToRead, datasize, WELVINIAHeaderBaseClass.HEADER_LENGTH - datasize);
                     if (headerRead == 0)
                         throw new TimeoutException();
                     datasize += headerRead;
@@ -510,7 +511,7 @@ namespace WELVINIA.Framework.Network.Client
                 Array.Copy(bytesToRead, 32, bytedataSize, 0, 4);
 
                 int dataSize = Infrastructure.Converter.ByteConverter.ConvertByteArrayToInt32(bytedataSize);
-                int readingDataSize = offset - 64;
+                int readingDataSize = offset - WELVINIAHeaderBaseClass.HEADER_LENGTH;
                 errortime = 0;
                 Thread.Sleep(100);
                 if (dataSize >= 0)
@@ -571,7 +572,7 @@ namespace WELVINIA.Framework.Network.Client
                                 receivedOffset += readSize;
                                 offset += readSize;
 
-                                readingDataSize = offset - 64;
+                                readingDataSize = offset - WELVINIAHeaderBaseClass.HEADER_LENGTH;
                             }
                             catch (Exception ex)
                             {
@@ -622,7 +623,7 @@ namespace WELVINIA.Framework.Network.Client
                                 readSize = stream.Read(receivedBytes, 0, receivedBytes.Length);
                                 receivingFs.Write(receivedBytes, 0, readSize);
                                 offset += readSize;
-                                readingDataSize = offset - 64;
+                                readingDataSize = offset - WELVINIAHeaderBaseClass.HEADER_LENGTH;
                             }
                             catch (Exception ex)
                             {

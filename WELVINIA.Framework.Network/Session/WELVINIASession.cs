@@ -300,9 +300,9 @@ namespace WELVINIA.Framework.Network.Session
             {
                 throw UnitNetworkIFExecptionFactory.GetExceptionOnError(transaction.ExecutionResult);
             }
-            else if (transaction.ExecutionResult == 7
-               || transaction.ExecutionResult == 4
-               || transaction.ExecutionResult == 5)
+            else if (transaction.ExecutionResult == UnitNetworkIFExecptionFactory.HASH_VALUE_MISMATCHING
+               || transaction.ExecutionResult == UnitNetworkIFExecptionFactory.NON_AUTHENTICATED
+               || transaction.ExecutionResult == UnitNetworkIFExecptionFactory.CLIENT_CONFIRM_CODE_MISMATCHING)
             {
                 //can't ignore
                 throw UnitNetworkIFExecptionFactory.GetExceptionOnError(transaction.ExecutionResult);

@@ -71,10 +71,10 @@ namespace WELVINIA.Framework.Network.Command.Response
                 BinaryReader reader = new BinaryReader(ms);
 
                 // ヘッダ部の取得
-                this.Header.UnPack(reader.ReadBytes(64), 0);
+                this.Header.UnPack(reader.ReadBytes(WELVINIAHeaderBaseClass.HEADER_LENGTH), 0);
 
                 // データ部の取得
-                this.Data = reader.ReadBytes(byteOfPack.Length - 64);
+                this.Data = reader.ReadBytes(byteOfPack.Length - WELVINIAHeaderBaseClass.HEADER_LENGTH);
             }
         }
 
