@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Text;
 using DeviceStandIn;
 using WELVINIA.App.Model.ProgramSetting;
@@ -182,6 +183,20 @@ namespace WELVINIA.Tests
             string text = File.ReadAllText(csv, Encoding.GetEncoding("shift_jis"));
             Assert.Contains("日付変更時刻,01:00:00", text);
             Assert.Contains("Evening", text);
+
+            // a file whose holiday data names a type that is not the program's is refused before that type is built
+            model.Setting.HolidayScheduleDatas.HolidaySchedules.Add(new ForeignHoliday { Date = new DateTime(2015, 5, 5) });
+            Assert.True(model.Save(path));
+            Assert.ThrowsAny<Exception>(() => new WELVINIAProgramSetting().UnPack(File.ReadAllBytes(path), 0));
+            Assert.False(ForeignHoliday.Built);
+        }
+
+        [Serializable]
+        private class ForeignHoliday : FixedDateSingleDayHolidaySchedule
+        {
+            public static bool Built;
+            public ForeignHoliday() { }
+            protected ForeignHoliday(SerializationInfo info, StreamingContext context) : base(info, context) { Built = true; }
         }
 
         [Fact]

@@ -98,6 +98,9 @@ namespace WELVINIA.Tests
             new DMRTCPSettingViewModel(model.TCPSetting).Port = 40001;
             new DMRNTPSettingViewModel(model.NTPSetting, true) { NTPServerAddress = "ntp.example.jp", Port = 1123 };
             new WELVINIAUserInfoSettingViewModel(model.UserInfoSetting) { Name = "operator", Passwords = "newpass" };
+            WELVINIAEquipmentUploadSetting edited = new WELVINIAEquipmentUploadSetting();
+            new WELVINIAEquipmentUploadSettingViewModel(edited) { DHCPSetting = 1, DefaultCommunicationSpeed = 3, Name = "unit" };
+            Assert.Equal(new object[] { (byte)1, (byte)3, "unit" }, new object[] { edited.DHCPSetting, edited.DefaultCommunicationSpeed, edited.Name });
 
             // the upload commands' sessions
             Assert.Equal(Result.OK, Upload(CommandPairs.WELVINIA_EQU_SET, CommandAction.Upload, equipment.UploadSettingData));

@@ -39,6 +39,7 @@ namespace WELVINIA.App.ViewModel.UnitSetting
             set
             {
                 defaultgateway = value;
+                uploadsetting.DefaultGateway = value;
             }
         }
         /// <summary>
@@ -53,6 +54,7 @@ namespace WELVINIA.App.ViewModel.UnitSetting
             set
             {
                 ipAddress = value;
+                uploadsetting.IPAddress = value;
             }
         }
         /// <summary>
@@ -67,6 +69,7 @@ namespace WELVINIA.App.ViewModel.UnitSetting
             set
             {
                 subnetMask = value;
+                uploadsetting.SubnetMask = value;
             }
         }
         /// <summary>
@@ -81,6 +84,7 @@ namespace WELVINIA.App.ViewModel.UnitSetting
             set
             {
                 dhcpsetting = value;
+                uploadsetting.DHCPSetting = value;
             }
         }
         /// <summary>
@@ -95,6 +99,7 @@ namespace WELVINIA.App.ViewModel.UnitSetting
             set
             {
                 defaultCommunicationSpeed = value;
+                uploadsetting.DefaultCommunicationSpeed = value;
             }
         }
         /// <summary>
@@ -105,6 +110,7 @@ namespace WELVINIA.App.ViewModel.UnitSetting
             set
             {
                 name = value;
+                uploadsetting.Name = value;
             }
             get
             {
